@@ -1,0 +1,22 @@
+using System.Windows.Forms;
+
+
+namespace lordaTor
+{
+  /// <summary>
+  /// 支援4124M D code用
+  /// </summary>
+  public class JpegHeader3024MD : JpegHeader3024M
+  {
+
+    public JpegHeader3024MD()
+    {
+
+      // Only the machine code differs from the parent class.
+      myMachineCode = 1346;
+    }
+
+    
+  }//public class JpegHeader 3024M D : JpegHeader3024M 
+
+}
