@@ -5,7 +5,7 @@ namespace lordaTor
   /// <summary>
   /// DVRNetCompleteEventArgs 的摘要描述。
   /// </summary>
-  public class DVRNetCompleteEventArgs : EventArgs
+  public partial class DVRNetCompleteEventArgs : EventArgs
   {
     /// <summary>
     /// Every field starts at zero, an empty string or false, so an unset value never reads as null.
@@ -55,8 +55,8 @@ namespace lordaTor
 
     public bool IsProxyAuthenticationRequired
     {
-      get{ return this.isProxyAuthenticationRequired; }
-      set{ this.isProxyAuthenticationRequired = value; }
+      get{ return this.ProxyAuthenticationRequired; }
+      set{ this.ProxyAuthenticationRequired = value; }
     }
 
   }

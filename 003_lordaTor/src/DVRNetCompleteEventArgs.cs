@@ -6,7 +6,7 @@ namespace lordaTor
 	/// <summary>
 	/// Summary description for DVRNetCompleteEventArgs.
 	/// </summary>
-	public class DVRNetCompleteEventArgs : EventArgs
+	public partial class DVRNetCompleteEventArgs : EventArgs
 	{
 		/// <summary>
 		/// Carries either a text reply or an image; with an image, ReceviceMemory is the same

@@ -9,8 +9,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Threading;
 using System.IO;
-using lordaTor.DeviceControl;
-using lordaTor.ImageProcess;
 using lordaTor.AudioPlayer;
 using Melralin.BlackBox;
 
@@ -260,6 +258,9 @@ namespace lordaTor
 				mChannelMouseFocus = value;
 			}
 		}
+		private int miChannelBorderWidth;
+		private Color mChannelBorderColor;
+		private Color mChannelScreenColor;
 		private Color mChannelHoverColor;	                
 		[ 		
 		Description("設定或取得當滑鼠移過頻道畫面時的邊界顏色"),
@@ -3616,7 +3617,7 @@ namespace lordaTor
 								return false;
 							}										
 							this.dvrReq.RemoveOnRequestComplete(
-								new lordaTor.DeviceControl.DVRNetCompleteCallBack(this.dvrReq_RequestComplete));						
+								new lordaTor.DVRNetCompleteCallBack(this.dvrReq_RequestComplete));						
 			
 							if (this.VideoThread != null)
 							{
@@ -3770,7 +3771,7 @@ namespace lordaTor
 					catch (ThreadInterruptedException interruptedExcption )
 					{
 						dvrReq.RemoveOnRequestComplete(
-							new lordaTor.DeviceControl.DVRNetCompleteCallBack(
+							new lordaTor.DVRNetCompleteCallBack(
 							this.dvrReq_RequestComplete));
 						try
 						{
@@ -4379,7 +4380,7 @@ namespace lordaTor
 					System.Drawing.StringFormat strFormat = 
 						new System.Drawing.StringFormat();
 					DisplayChannelMode tempmode = GetParent().DisplayCHMode;
-					if (tempmode != DisplayChannelMode.NoDisplay && 
+					if (tempmode != DisplayChannelMode.None && 
 						this.RealChannelID != 0)
 					{
 						string sDispChannelStr = "";

@@ -152,6 +152,19 @@ namespace lordaTor
       u32ImageSize += ((uint)buffer[11] << 24);
     }
 
+    protected virtual void getDateTime(byte[] buffer)
+    { //  Record Time: year (2 bytes), day, month, minute, hour, spare, second
+      try
+      {
+        m_DateTime = new DateTime(buffer[12] + (buffer[13] << 8), buffer[15], buffer[14],
+          buffer[17], buffer[16], buffer[19]);
+      }
+      catch (ArgumentOutOfRangeException)
+      {
+        m_DateTime = DateTime.MinValue;
+      }
+    }
+
     protected virtual void getSerialNumber(byte[] buffer)
     { //  Serial Number   
       m_u32SerialNumber = (uint)buffer[20];					// 4 bytes Size
