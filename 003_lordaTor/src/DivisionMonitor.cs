@@ -4487,11 +4487,13 @@ namespace lordaTor
 			public Image GetLastImageClone()
 			{
 				Image img = null;
-				if (cacheLastNativeImage != null)
+				// MPEG-4 frames are kept in the cache; JPEG models show theirs in the screen.
+				Image last = cacheLastNativeImage != null ? cacheLastNativeImage : this.picScreen.Image;
+				if (last != null)
 				{
 					lock (syncDrawObj)
 					{
-						img = (Image)this.cacheLastNativeImage.Clone();
+						img = (Image)last.Clone();
 					}
 				}
 				return img;
