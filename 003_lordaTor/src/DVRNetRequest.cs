@@ -492,6 +492,17 @@ namespace lordaTor
 		#endregion
 
 		#region constructor section
+		/// <summary>
+		/// Mono holds a pool thread for each wait that BeginGetResponse registers, so with a request
+		/// waiting on every tile the replies themselves would wait for the pool to grow.
+		/// </summary>
+		static DVRNetRequest()
+		{
+			int workerThreads, ioThreads;
+			ThreadPool.GetMinThreads(out workerThreads, out ioThreads);
+			ThreadPool.SetMinThreads(Math.Max(workerThreads, 64), ioThreads);
+		}
+
 		public DVRNetRequest( string strHostname, int port, WebProxy wp)
 		{
 			m_hostname = strHostname;

@@ -2287,13 +2287,14 @@ namespace lordaTor
 				e.Effect = DragDropEffects.None;
 				return;
 			}
-			//Left mouse button down.
-			if ((e.KeyState & 1) == 1 && 
+			//Left mouse button down (Mono leaves the mouse buttons out of KeyState).
+			bool bLeftDown = (e.KeyState & 1) == 1 || (Control.MouseButtons & MouseButtons.Left) == MouseButtons.Left;
+			if (bLeftDown && 
 				(e.AllowedEffect & DragDropEffects.Move) == DragDropEffects.Move)
 			{
 				e.Effect = DragDropEffects.Move;
 			}
-			else if((e.KeyState & 1 ) == 1 && 
+			else if(bLeftDown && 
 				(e.AllowedEffect & DragDropEffects.Copy) == DragDropEffects.Copy)
 			{
 				e.Effect = DragDropEffects.Copy;
