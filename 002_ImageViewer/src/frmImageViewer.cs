@@ -399,11 +399,18 @@ namespace ImageViewer
         private void frmImageViewer_Load(object sender, System.EventArgs e)
         {
             //设置打印参数
+            // Without a printer the page settings can't be read; the window opens all the same.
+            try
+            {
             if (RegionInfo.CurrentRegion.IsMetric)
             {
                 // The default margin numbers are read as tenths of a millimetre. A margin of 100
                 // becomes 39 display units (10 mm) instead of one inch.
                 printDoc.DefaultPageSettings.Margins = PrinterUnitConvert.Convert(printDoc.DefaultPageSettings.Margins, PrinterUnit.TenthsOfAMillimeter, PrinterUnit.Display);
+            }
+            }
+            catch (InvalidPrinterException)
+            {
             }
 
             //下面设置装入时的大小
@@ -796,10 +803,11 @@ namespace ImageViewer
         {
             string filepath = fileBox.Path;
             AddImageCallback updateUI = new AddImageCallback( AddImageInvoke );
-            lstImgViewer.Items.Clear();
+            // The lists are cleared on the UI thread, posted before this run's items, after any
+            // items a stopped run had already posted.
+            BeginInvoke(new MethodInvoker(delegate { lstImgViewer.Items.Clear(); imgList.Images.Clear(); }));
             SetToolbarStateCallback setBar = new SetToolbarStateCallback(SetToolbarState);
             BeginInvoke(setBar, new object[] { MainToolBarState.NonSelectedImage });
-            imgList.Images.Clear();
 
             for ( int i = 0; i < fileBox.Items.Count ; ++i )
             {
@@ -811,10 +819,12 @@ namespace ImageViewer
                 //检测图像文件合法性
                 try
 				{
-					// Image.FromFile throws OutOfMemoryException for files it cannot decode. A
-					// null thumbnail here becomes the error image in AddImageInvoke.
-					imgOriginal = Image.FromFile(fullname);
-                    imgThumbnail = ThumbnailConverter(imgOriginal, intImgWidth, intImgHeight);
+					// GetImageFromFile gives null for a file it cannot read or decode, also one
+					// deleted since the list was read, and a saved capture's JPEG without the
+					// header in front that the decoder refuses. A null thumbnail here becomes the
+					// error image in AddImageInvoke.
+					imgOriginal = GetImageFromFile(fullname, out _, out _);
+                    imgThumbnail = imgOriginal == null ? null : ThumbnailConverter(imgOriginal, intImgWidth, intImgHeight);
 				}
 				catch (OutOfMemoryException )
 				{
@@ -927,6 +937,55 @@ namespace ImageViewer
             NonSelectedImage
         }
         private delegate void SetToolbarStateCallback(MainToolBarState state);
+
+        /// <summary>
+        /// Loads an image file. A capture saved by the viewer is the recorder's 64-byte header and
+        /// then the JPEG; when both header checksums hold (byte 6: XOR of bytes 12-19, byte 7: XOR
+        /// of bytes 64 to the end) the JPEG from byte 64 is returned with the record time in bytes
+        /// 12-19 (year low and high, day, month, minute, hour, spare, second). Any other image
+        /// loads as it is, with isApproPic false. An unreadable file gives null.
+        /// </summary>
+        private Image GetImageFromFile(string path, out bool isApproPic, out DateTime showDateTime)
+        {
+            isApproPic = false;
+            showDateTime = DateTime.MinValue;
+            try
+            {
+                byte[] data = System.IO.File.ReadAllBytes(path);
+                int offset = 0;
+                if (data.Length > 64)
+                {
+                    byte headSum = 0, dataSum = 0;
+                    for (int i = 12; i <= 19; i++)
+                        headSum ^= data[i];
+                    for (int i = 64; i < data.Length; i++)
+                        dataSum ^= data[i];
+                    if (headSum == data[6] && dataSum == data[7])
+                    {
+                        try
+                        {
+                            showDateTime = new DateTime(data[12] + (data[13] << 8), data[15], data[14], data[17], data[16], data[19]);
+                            isApproPic = true;
+                            offset = 64;
+                        }
+                        catch (ArgumentOutOfRangeException)
+                        {
+                        }
+                    }
+                }
+                // The copy no longer needs the stream, so the file stays free to delete.
+                using (Image image = Image.FromStream(new System.IO.MemoryStream(data, offset, data.Length - offset)))
+                {
+                    return new Bitmap(image);
+                }
+            }
+            catch (Exception)
+            {
+                isApproPic = false;
+                showDateTime = DateTime.MinValue;
+                return null;
+            }
+        }
 
         //将文件转化为缩略图
         private Image ThumbnailConverter(Image image, int w, int h)
