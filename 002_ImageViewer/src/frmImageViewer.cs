@@ -525,6 +525,8 @@ namespace ImageViewer
         /// </summary>
         private void btnReload_Click(object sender, System.EventArgs e)
         {
+            // The file box is read again, so files added to the folder since are loaded too.
+            fileBox.Refresh();
             this.BeginAddImageToListView();
         }
 
@@ -651,7 +653,15 @@ namespace ImageViewer
                 return;
             }
 
+            // A missing printer is reported the same way, and the program goes on.
+            try
+            {
             printDoc.Print();
+            }
+            catch (InvalidPrinterException)
+            {
+                MessageBox.Show(rsReader.PrintError, rsReader.ErrorWord, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         /// <summary>
