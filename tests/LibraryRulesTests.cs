@@ -1,5 +1,10 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using lordaTor;
 using Xunit;
 
@@ -21,19 +26,60 @@ namespace Tests
             return b;
         }
 
-        private static JpegHeader3016 Parse(JpegHeader3016 parser, byte[] data)
+        /// <summary>A real JPEG whose first 64 bytes are the recorder header.</summary>
+        internal static byte[] Image3016(DateTime time, byte flags)
+        {
+            MemoryStream jpeg = new MemoryStream();
+            using (Bitmap bmp = new Bitmap(32, 24))
+            {
+                bmp.Save(jpeg, ImageFormat.Jpeg);
+            }
+            byte[] body = jpeg.ToArray();
+            byte[] image = new byte[62 + body.Length];
+            Header3016(image.Length, time, 0, flags, 1).CopyTo(image, 0);
+            Array.Copy(body, 2, image, 64, body.Length - 2);
+            return image;
+        }
+
+        private static bool Parse(JpegHeader3016 parser, byte[] data)
         {
             ImageSource source = new ImageSource();
             source.memStream = new MemoryStream(data);
-            Assert.True(parser.SetData(source));
-            return parser;
+            return parser.SetData(source);
+        }
+
+        /// <summary>Serves one reply to each request on a free port of 127.0.0.1.</summary>
+        private static string Serve(Action<Socket> reply)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                using (Socket s = listener.AcceptSocket())
+                {
+                    s.Receive(new byte[4096]);
+                    reply(s);
+                }
+                listener.Stop();
+            }) { IsBackground = true }.Start();
+            return "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        private static Action<Socket> Ok(byte[] body)
+        {
+            return s =>
+            {
+                s.Send(System.Text.Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Length: " + body.Length + "\r\n\r\n"));
+                s.Send(body);
+            };
         }
 
         [Fact]
         public void Header3016ReadsTimeStatusAndPlayBits()
         {
             DateTime t = new DateTime(2026, 3, 7, 9, 5, 2);
-            JpegHeader3016 h = Parse(new JpegHeader3016(), Header3016(64, t, 3, 0x01 | 0x02 | 0x08 | 0x10, 4));
+            JpegHeader3016 h = new JpegHeader3016();
+            Assert.True(Parse(h, Header3016(64, t, 3, 0x01 | 0x02 | 0x08 | 0x10, 4)));
             Assert.Equal(t, h.DateAndTime);
             Assert.Equal(64u, h.Length);
             Assert.Equal("2234", h.MachineCode);
@@ -41,6 +87,107 @@ namespace Tests
             Assert.True(h.Recording && h.Playing && h.IsDiskFull);
             Assert.False(h.Forwarding);
             Assert.Equal((short)-4, h.PlayRate);
+
+            Assert.False(Parse(new JpegHeader3016(), new byte[63]));
+            Assert.False(Parse(new JpegHeader3016(), new byte[64]));
+        }
+
+        [Fact]
+        public void Header3014ReadsItsOwnAlarmAndModeBytes()
+        {
+            byte[] b = Header3016(64, DateTime.Now, 9, 0x04, 0);
+            b[35] = 0x11; b[46] = 0x17; b[31] = 200;
+            JpegHeader3014 h = new JpegHeader3014();
+            Assert.True(Parse(h, b));
+            Assert.True(h.SensorAlarm && h.MotionAlarm && h.Playing);
+            Assert.False(h.Paused || h.Recording || h.DVRPlaying);
+            Assert.Equal(ImageStatus.Normal, h.Status);
+            Assert.Equal((short)200, h.PlayRate);
+        }
+
+        [Fact]
+        public void GopHeaderIsReadInOrderAndChecked()
+        {
+            MemoryStream s = new MemoryStream(new byte[DvrGopHeader.GOPHeaderSize]);
+            BinaryWriter w = new BinaryWriter(s);
+            w.Write(System.Text.Encoding.ASCII.GetBytes("LIVS"));
+            w.Write(0); w.Write(1000); w.Write((short)2005);
+            w.Write(new byte[] { 7, 3, 5, 9, 0, 2, 1, 30 });
+            w.Write((short)15); w.Write(42);
+            s.Position = 180; w.Write((short)352); w.Write((short)240);
+            s.Position = 0;
+            DvrGopHeader h = DvrGopHeaderOperator.CreateDvrGopHeader(s);
+            Assert.NotNull(h);
+            Assert.Equal("LIVS", h.tag);
+            Assert.Equal(42, h.gopID);
+            Assert.Equal(352, h.imageWidth);
+            Assert.Equal("2005-3-7 9:5:2", DvrGopHeaderOperator.GetDateStr(h));
+
+            h.frameCount = 31;
+            Assert.False(DvrGopHeaderOperator.CheckDvrGopHeader(h));
+            Assert.Null(DvrGopHeaderOperator.CreateDvrGopHeader(new MemoryStream(new byte[255])));
+        }
+
+        [Fact]
+        public void MachineCodeRules()
+        {
+            Assert.True(DVRUtil.IsSupportMpeg4("1348"));
+            Assert.False(DVRUtil.IsSupportMpeg4("1340"));
+            Assert.True(DVRUtil.IsNeedDivideImage("1346"));
+            Assert.False(DVRUtil.IsNeedDivideImage("1347"));
+            string code = "1346";
+            DVRUtil.MergeMachineCode(ref code);
+            Assert.Equal("1345", code);
+            Assert.Equal("12:30:45", DVRUtil.FixTimeFormat("12:30:45/3"));
+            Assert.Null(DVRUtil.FixTimeFormat("12:30:45"));
+        }
+
+        [Fact]
+        public void TestConnectAnswersOkNeedProxyOrTimeout()
+        {
+            string[] host = Serve(Ok(System.Text.Encoding.ASCII.GetBytes("OK 2234"))).Split(':');
+            Assert.Equal(HttpStatus.OK, DVRUtil.TestConnect(host[0], int.Parse(host[1]), null, 3000));
+
+            host = Serve(s => s.Send(System.Text.Encoding.ASCII.GetBytes(
+                "HTTP/1.0 407 Proxy Authentication Required\r\nContent-Length: 0\r\n\r\n"))).Split(':');
+            Assert.Equal(HttpStatus.NeedProxy, DVRUtil.TestConnect(host[0], int.Parse(host[1]), null, 3000));
+
+            host = Serve(s => Thread.Sleep(1500)).Split(':');
+            Assert.Equal(HttpStatus.Timeout, DVRUtil.TestConnect(host[0], int.Parse(host[1]), null, 300));
+        }
+
+        [Fact]
+        public void SequenceReplySplitsIntoChannels()
+        {
+            DateTime t = new DateTime(2026, 12, 1, 8, 0, 0);
+            byte[] one = Image3016(t, 0), two = Image3016(t.AddSeconds(1), 0);
+            two[35] = 0x10;
+            byte[] reply = new byte[one.Length + two.Length];
+            one.CopyTo(reply, 0);
+            two.CopyTo(reply, one.Length);
+
+            SequenceImageData[] images;
+            string message;
+            Assert.True(new DVRImages3014().GetImages(new Uri("http://" + Serve(Ok(reply)) + "/seq"), 3000, out images, out message, null));
+            Assert.Equal(2, images.Length);
+            Assert.Equal(2, images[1].RealChannelID);
+            Assert.Equal("12/01/2026 08:00:01", images[1].ImageRecordTime);
+            Assert.Equal(ImgMotionAlarmState.Motioning, images[1].ImageMotionAlarmState);
+            Assert.Equal(32, images[0].BitmapData.Width);
+
+            BitConverter.GetBytes(reply.Length + 1).CopyTo(reply, 8);
+            Assert.False(new DVRImages3014().GetImages(new Uri("http://" + Serve(Ok(reply)) + "/seq"), 3000, out images, out message, null));
+            Assert.NotEqual("", message);
+        }
+
+        [Fact]
+        public void BlockingQueueIsBoundedAndTimesOut()
+        {
+            BlockingQueue q = new BlockingQueue(1);
+            Assert.True(q.TryEnqueue("a"));
+            Assert.False(q.TryEnqueue("b"));
+            Assert.Equal("a", q.Dequeue(10));
+            Assert.Throws<QueueTimeoutException>(() => q.Dequeue(10));
         }
     }
 }
