@@ -1110,7 +1110,7 @@ namespace VALDATO
 				}
 				catch (System.ComponentModel.Win32Exception ex)
 				{
-					ShowMessage(ex.Message);
+					ShowMessage(strLinkWebSite + ": " + ex.Message);
 				}
 			}
 			else if (m_dw == null)
