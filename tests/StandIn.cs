@@ -1,33 +1,39 @@
-// Test helper: runs the recorder stand-in (stubs/DvrStandIn) inside the test process, on a
-// free port of 127.0.0.1.
+// Test helper: starts the recorder stand-in (stubs/DvrStandIn) as its own process on a free
+// port of 127.0.0.1, and ends it when disposed (or when the test process ends).
 using System;
+using System.Diagnostics;
 using System.Net;
-using DvrStandIn;
 
 namespace Tests
 {
     /// <summary>
-    /// using (StandIn dvr = StandIn.Start("2234")) { work.StartWork(dvr.Host, dvr.Port, null, "");
+    /// using (StandIn dvr = StandIn.Start("2234")) { work.StartWork(StandIn.Host, dvr.Port, null, "");
     /// ... dvr.Control("motion=3,1"); ... }   Users default to admin:admin.
     /// </summary>
     public sealed class StandIn : IDisposable
     {
         public const string Host = "127.0.0.1";
-        private readonly Server server;
+        private readonly Process process;
 
-        private StandIn(string machineCode, string[] users)
+        public int Port { get; private set; }
+
+        private StandIn(string arguments)
         {
-            server = new Server(new Recorder(machineCode, users.Length > 0 ? users : new[] { "admin:admin" }), 0);
+            string exe = typeof(DvrStandIn.Recorder).Assembly.Location;
+            bool mono = Type.GetType("Mono.Runtime") != null;
+            ProcessStartInfo info = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + arguments);
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            info.EnvironmentVariables["DVRSTANDIN_PARENT"] = Process.GetCurrentProcess().Id.ToString();
+            process = Process.Start(info);
+            // "DvrStandIn 2234, 16 channels, on http://127.0.0.1:<port>/"
+            string line = process.StandardOutput.ReadLine();
+            Port = new Uri(line.Substring(line.IndexOf("http"))).Port;
         }
 
         public static StandIn Start(string machineCode, params string[] users)
         {
-            return new StandIn(machineCode, users);
-        }
-
-        public int Port
-        {
-            get { return server.Port; }
+            return new StandIn("0 " + machineCode + " " + string.Join(" ", users));
         }
 
         /// <summary>
@@ -61,7 +67,9 @@ namespace Tests
 
         public void Dispose()
         {
-            server.Dispose();
+            process.Kill();
+            process.WaitForExit();
+            process.Dispose();
         }
     }
 }

@@ -4312,15 +4312,14 @@ namespace lordaTor
 						Bitmap img = new Bitmap(inPut);						
 						try
 						{
-							this.ScreenControl.Image = img;
+							// the control is changed on its own thread: Mono's controls are not thread-safe
+							this.ScreenControl.BeginInvoke(new MethodInvoker(delegate { this.ScreenControl.Image = img; this.ScreenControl.Invalidate(); }));
 						}
 						catch (System.InvalidOperationException excpicsrc)
 						{
 							System.Threading.Thread.Sleep(300);
 							return;						
 						}
-		
-						this.ScreenControl.Invalidate();
 						#endregion
 					}
 					#endregion

@@ -4,8 +4,9 @@
 //
 //   mono DvrStandIn.exe <port> <machineCode> [user:password ...]      (default user admin:admin)
 //
-// serves HTTP on 127.0.0.1:<port>. Machine codes 2234, 2235, 2236: 16, 9, 4 channels. Query
-// values are URL-escaped; times are yyyy/MM/dd HH:mm:ss; channels count from 1.
+// serves HTTP on 127.0.0.1:<port> (0: a free port; the first line written names it). Machine
+// codes 2234, 2235, 2236: 16, 9, 4 channels. Query values are URL-escaped; times are
+// yyyy/MM/dd HH:mm:ss; channels count from 1.
 //
 // /vb.htm?<command>[=<args>][&net_id=<id>]     text/html; "OK <command>[=<value>]", then a line
 //     per list item; a refusal is "NG <command> <why>".
@@ -72,7 +73,12 @@ namespace DvrStandIn
             using (Server server = new Server(recorder, int.Parse(args[0])))
             {
                 Console.WriteLine("DvrStandIn " + args[1] + ", " + recorder.Channels + " channels, on http://127.0.0.1:" + server.Port + "/");
-                Thread.Sleep(Timeout.Infinite);
+                // a test's stand-in ends with the test process named by DVRSTANDIN_PARENT
+                string parent = Environment.GetEnvironmentVariable("DVRSTANDIN_PARENT");
+                while (parent == null || File.Exists("/proc/" + parent + "/status"))
+                {
+                    Thread.Sleep(1000);
+                }
             }
             return 0;
         }
@@ -542,7 +548,7 @@ namespace DvrStandIn
         /// </summary>
         private byte Position(Session s, short rate, out DateTime pos)
         {
-            pos = s.Paused ? s.Pos : s.Pos.AddSeconds((DateTime.Now - s.Stamp).TotalSeconds * rate);
+            pos = Second(s.Paused ? s.Pos : s.Pos.AddSeconds((DateTime.Now - s.Stamp).TotalSeconds * rate));
             if (pos >= LastRecorded && rate > 0 || pos > LastRecorded)
             {
                 pos = LastRecorded;
@@ -585,7 +591,7 @@ namespace DvrStandIn
                 DateTime pos;
                 f.Status = Position(s, f.Rate, out pos);
                 if (q["step"] != null) s.Pos = pos;
-                f.Time = Second(pos);
+                f.Time = pos;
                 f.Playing = true;
                 f.Paused = s.Paused;
             }
@@ -666,8 +672,8 @@ namespace DvrStandIn
                 g.DrawString(string.Join(" ", states), small, Brushes.Yellow, 12, 130);
                 if (f.Recording)
                 {
-                    g.FillEllipse(Brushes.Red, f.Width - 70, 12, 14, 14);
-                    g.DrawString("REC", small, Brushes.Red, f.Width - 54, 8);
+                    g.FillEllipse(Brushes.Red, f.Width - 120, 52, 24, 24);
+                    g.DrawString("REC", big, Brushes.Red, f.Width - 92, 40);
                 }
                 g.DrawString(f.Text, small, Brushes.Cyan, 12, 160);
                 bmp.Save(ms, ImageFormat.Jpeg);
