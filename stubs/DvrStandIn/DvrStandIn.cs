@@ -3,6 +3,7 @@
 // the text-insertion lists) and computes every reply from the request and that state.
 //
 //   mono DvrStandIn.exe <port> <machineCode> [user:password ...]      (default user admin:admin)
+//   (with DVRSTANDIN_PARENT=<pid> in its environment it ends when that process ends)
 //
 // serves HTTP on 127.0.0.1:<port> (0: a free port; the first line written names it). Machine
 // codes 2234, 2235, 2236: 16, 9, 4 channels. Query values are URL-escaped; times are
@@ -43,7 +44,8 @@
 //                                   OK standin
 // /, /blank.htm                     small pages for the viewer's browser
 //
-// Other models (issue 7) add their channel count, header and picture methods below.
+// Another model adds its channel count (ChannelsOf), capabilities (Support), its paths (Serve)
+// and its image (ModelImage: its header, with the picture).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -603,8 +605,20 @@ namespace DvrStandIn
             }
             if (q["text"] == "1") f.Text = phrases[ch - 1];
             Reply reply = new Reply { ContentType = "image/jpeg" };
-            reply.Body = WithHeader(Header3016(f), Picture(f));
+            reply.Body = ModelImage(f);
             return reply;
+        }
+
+        /// <summary>
+        /// One channel's image as this model sends it.
+        /// </summary>
+        private byte[] ModelImage(Frame f)
+        {
+            switch (MachineCode)
+            {
+                default:
+                    return WithHeader(Header3016(f), Picture(f));
+            }
         }
 
         /// <summary>
