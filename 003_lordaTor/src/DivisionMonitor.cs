@@ -3759,7 +3759,8 @@ namespace lordaTor
 						}
 						else
 						{
-							sleepTime = 33 - (int) hiPerfTimer.Duration;
+							// At most MaxDecodeFramePerSecond images a second, as the MPEG-4 channels.
+							sleepTime = 1000 / AppConstant.MaxDecodeFramePerSecond - (int) hiPerfTimer.Duration;
 						}
 
 						if (sleepTime > 3)
@@ -3816,6 +3817,7 @@ namespace lordaTor
 			/// 處理視訊預取跟影像連續模擬的cache屬性
 			/// </summary>
 			System.Drawing.Image cacheLastNativeImage = null;
+			private Image pendingImage = null;
 			ImageSource cacheLastImageSource = null;
 			private string cacheLastTimeStr = null;
 			private DateTime cacheLastTime = DateTime.MinValue;
@@ -4313,11 +4315,17 @@ namespace lordaTor
 						Bitmap img = new Bitmap(inPut);						
 						try
 						{
-							// the control is changed on its own thread: Mono's controls are not thread-safe
-							this.ScreenControl.BeginInvoke(new MethodInvoker(delegate { this.ScreenControl.Image = img; this.ScreenControl.Invalidate(); }));
+							// the control is changed on its own thread: Mono's controls are not thread-safe.
+							// One image waits for it at most; a newer one takes the place of the waiting one.
+							if (Interlocked.Exchange(ref pendingImage, img) == null)
+							{
+								this.ScreenControl.BeginInvoke(new MethodInvoker(delegate { this.ScreenControl.Image = Interlocked.Exchange(ref pendingImage, null); this.ScreenControl.Invalidate(); }));
+							}
 						}
 						catch (System.InvalidOperationException excpicsrc)
 						{
+							// no window yet to show it in
+							pendingImage = null;
 							System.Threading.Thread.Sleep(300);
 							return;						
 						}
