@@ -1065,7 +1065,7 @@ namespace VALDATO
 		/// <summary>
 		/// Runs the tiles of open channels and pauses those of closed ones.
 		/// </summary>
-		internal void RefreshLiveUI(string strReturnValue)
+		private void RefreshLiveUI(string strReturnValue)
 		{
 			if (m_dw == null) return;
 
@@ -1136,7 +1136,7 @@ namespace VALDATO
 		/// <summary>
 		/// Full screen of one tile's channel, or of dm1's whole layout when ch is null.
 		/// </summary>
-		internal void ShowFullScreen(DivisionMonitor.Channel ch)
+		private void ShowFullScreen(DivisionMonitor.Channel ch)
 		{
 			Uri[] aUris = new Uri[tnLoginDvr.Nodes.Count];
 			for (int i = 0; i < aUris.Length; i++)
