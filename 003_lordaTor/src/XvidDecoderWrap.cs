@@ -63,7 +63,7 @@ namespace lordaTor
       GCHandle gc1 = GCHandle.Alloc(istream, GCHandleType.Pinned);
       IntPtr istreamPtr = gc1.AddrOfPinnedObject();
       // The offset is added in bytes, so decoding starts partway into the input array.
-      istreamPtr = new IntPtr(istreamPtr.ToInt32() + offset);
+      istreamPtr = new IntPtr(istreamPtr.ToInt64() + offset);
 
       GCHandle gc2 = GCHandle.Alloc(ostream, GCHandleType.Pinned);
       IntPtr ostreamPtr = gc2.AddrOfPinnedObject();
