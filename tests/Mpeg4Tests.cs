@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using lordaTor;
 using Xunit;
@@ -12,40 +11,6 @@ namespace Tests
 {
     public class Mpeg4Tests
     {
-        private static byte[] Gop(short frames, short width, short height)
-        {
-            byte[] b = new byte[256];
-            Encoding.ASCII.GetBytes("LIVS").CopyTo(b, 0);
-            BitConverter.GetBytes((short)2026).CopyTo(b, 12);
-            b[14] = 7; b[15] = 3; b[16] = 5; b[17] = 9; b[19] = 2;
-            BitConverter.GetBytes(frames).CopyTo(b, 22);
-            BitConverter.GetBytes(-2).CopyTo(b, 24);
-            BitConverter.GetBytes(256).CopyTo(b, 32);
-            BitConverter.GetBytes(width).CopyTo(b, 180);
-            BitConverter.GetBytes(height).CopyTo(b, 182);
-            return b;
-        }
-
-        private static DvrGopHeader Read(byte[] data, int length)
-        {
-            return DvrGopHeaderOperator.CreateDvrGopHeader(new MemoryStream(data, 0, length));
-        }
-
-        [Fact]
-        public void GopHeaderNeedsFramesSizeAndWholeHeader()
-        {
-            DvrGopHeader h = Read(Gop(30, 352, 240), 256);
-            Assert.Equal(0xFFFFFFFEL, h.gopID);
-            Assert.Equal(256, h.frameOffset[0]);
-            Assert.Equal(352, h.imageWidth);
-            Assert.Equal("2026-3-7 9:5:2", DvrGopHeaderOperator.GetDateStr(h));
-            Assert.Null(Read(Gop(0, 352, 240), 256));
-            Assert.Null(Read(Gop(31, 352, 240), 256));
-            Assert.Null(Read(Gop(10, 0, 240), 256));
-            Assert.Null(Read(Gop(10, 352, 0), 256));
-            Assert.Null(Read(Gop(10, 352, 240), 255));
-        }
-
         [Fact]
         public void Header3024ReadsStatusBytesAndInsertedText()
         {

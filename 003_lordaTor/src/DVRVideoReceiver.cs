@@ -1183,13 +1183,14 @@ namespace lordaTor
                 return null;
             }
 
-            int destIndex = 58;
+            // Pixels follow the two headers at 54, where libgdiplus reads them whatever bfOffBits says.
+            int destIndex = 54;
 
             destBuffer[0] = 0x42;
             destBuffer[1] = 0x4D;
 
             BitConverterEx.PutNumToArray(destBuffer,  2, destBuffer.Length);
-            BitConverterEx.PutNumToArray(destBuffer, 10, 58);
+            BitConverterEx.PutNumToArray(destBuffer, 10, 54);
             BitConverterEx.PutNumToArray(destBuffer, 14, 0x28);
             BitConverterEx.PutNumToArray(destBuffer, 18, width);
 
