@@ -39,9 +39,15 @@ namespace Example
 			dm.TargetMachineCode = machineCode;
 			dm.DivisionMode = channels > 9 ? DivisionMode.Division16 : channels > 4 ? DivisionMode.Division9
 				: channels > 1 ? DivisionMode.Division4 : DivisionMode.Division1;
+			// MPEG-4 models: a video receiver decodes the GOPs (1345/1346: four channels in a picture);
+			// the 1240 sends every channel in one sequence reply; the 1340 inserts text on its tiles
+			if (DVRUtil.IsSupportMpeg4(machineCode))
+				dm.VideoReceiver = new DVRVideoReceiver(host, port, null, DVRUtil.IsNeedDivideImage(machineCode));
+			dm.SupportMultiPlay = machineCode != "1240";
+			dm.AllowDispTextInsertion = machineCode == "1340";
 			for (int i = 1; i <= channels && i <= dm.Channels.Count; i++)
 			{
-				dm.Channels[i].Uri = new Uri("http://" + host + ":" + port + "/image.jpg?ch=" + i);
+				dm.Channels[i].Uri = new Uri("http://" + host + ":" + port + (dm.SupportMultiPlay ? "/image.jpg?ch=" + i : "/sequence.jpg"));
 				dm.Channels[i].RealChannelID = i;
 				dm.Channels[i].ChannelTitle = "Camera " + i;
 			}

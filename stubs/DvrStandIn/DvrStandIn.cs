@@ -46,6 +46,23 @@
 //
 // Another model adds its channel count (ChannelsOf), capabilities (Support), its paths (Serve)
 // and its image (ModelImage: its header, with the picture).
+//
+// 1345, 1346 (4 channels in one picture) and 1347, 1348 (1 channel): MPEG-4 models.
+// /dms[?ifrmonly]                   live: the next GOP (a second of video)
+// /dms?timesearch=<time>            plays from that time: its GOP
+// /dms?playback=[<entry id>]:<skip>[&ifrmonly]   the GOP <skip> seconds on (below 0: back), or
+//                                   the first of that play-list entry; &net_id=<id> may follow
+//   the 256-byte GOP header (DvrGopHeader: tag, size, time, frame count, GOP id, frame offsets
+//   from the VOL on, video/sensor/motion bits a channel, size, division), the VOL, the frames;
+//   headers x-mp4-status: LIVE-OK, PLAY-OK, PLAY-END, PLAY-TOP; x-machine-status: REC or STOP.
+// 1240 (4 channels): /sequence.jpg[?net_id=<id>&play=f|r] every channel's image, channel 1
+//   first, five a second; each with the JpegHeader3014 header (alarm bits 35, mode 46: 01
+//   recording, 17 playing; rate 31).
+// 1340 (4 channels): /image.jpg with the JpegHeader3024 header (text index 20-21, record bit
+//   34, alarm bits 35, video 40, mode 47: 1 playing, 2 backwards, 3 paused, text exception 49
+//   and its row 50), then an APP1 segment "JH" with the text inserted on that channel; the
+//   index counts a channel's insertions.
+//   /standin?text=<ch>,<text>       inserts a line of text (a cash register's, say) on a channel
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -298,6 +315,14 @@ namespace DvrStandIn
             pictureKey = new string[Channels];
             picture = new byte[Channels][];
             for (int i = 0; i < Channels; i++) open[i] = true;
+            inserted = new string[Channels];
+            textIndex = new int[Channels];
+            for (int i = 0; i < Channels; i++) inserted[i] = "";
+            if (machineCode == "1345" || machineCode == "1346" || machineCode == "1347" || machineCode == "1348")
+            {
+                gops = new GopStream();
+                m4Pos = started.AddHours(-1);
+            }
             for (int i = 0; i < 100; i++) phrases[i] = "";
             for (int i = 0; i < 26; i++)
             {
@@ -314,6 +339,12 @@ namespace DvrStandIn
             {
                 case "2235": return 9;
                 case "2236": return 4;
+                case "1345":
+                case "1346":
+                case "1240":
+                case "1340": return 4;
+                case "1347":
+                case "1348": return 1;
                 default: return 16;
             }
         }
@@ -335,6 +366,7 @@ namespace DvrStandIn
 
         public Reply Serve(string path, Query q)
         {
+            if (path == "/sequence.jpg") Thread.Sleep(200);
             lock (this)
             {
                 try
@@ -344,6 +376,8 @@ namespace DvrStandIn
                         case "/vb.htm": return Reply.Text(Command(q));
                         case "/image.jpg": return Image(q);
                         case "/standin": return Reply.Text(Control(q));
+                        case "/dms": if (gops != null) return Gops(q); break;
+                        case "/sequence.jpg": if (MachineCode == "1240") return Sequence(q); break;
                         case "/":
                         case "/blank.htm": return Reply.Text("<html><head><title>" + Title + "</title></head><body></body></html>");
                     }
@@ -616,6 +650,10 @@ namespace DvrStandIn
         {
             switch (MachineCode)
             {
+                case "1240":
+                    return WithHeader(Header3014(f), Picture(f));
+                case "1340":
+                    return WithHeader(Header3024(f), Picture(f));
                 default:
                     return WithHeader(Header3016(f), Picture(f));
             }
@@ -697,6 +735,117 @@ namespace DvrStandIn
         }
         #endregion
 
+        #region other models
+        private readonly GopStream gops;
+        private DateTime m4Pos;
+        private uint gopId;
+        private readonly string[] inserted;
+        private readonly int[] textIndex;
+
+        /// <summary>
+        /// One /dms request of the MPEG-4 models: a live GOP, or the recording's GOP at the
+        /// stream's position.
+        /// </summary>
+        private Reply Gops(Query q)
+        {
+            string status = "LIVE-OK";
+            DateTime time = Second(DateTime.Now);
+            string play = q["playback"];
+            if (q["timesearch"] != null || play != null)
+            {
+                string[] entrySkip = (play ?? ":0").Split(':');
+                Entry entry = entries.Find(e => e.Id.ToString() == entrySkip[0]);
+                m4Pos = q["timesearch"] != null ? DateTime.Parse(q["timesearch"], CultureInfo.InvariantCulture)
+                    : entry != null ? entry.Start : m4Pos.AddSeconds(int.Parse(entrySkip[1]));
+                status = m4Pos >= LastRecorded ? "PLAY-END" : m4Pos < FirstRecorded ? "PLAY-TOP" : "PLAY-OK";
+                m4Pos = m4Pos >= LastRecorded ? LastRecorded : m4Pos < FirstRecorded ? FirstRecorded : m4Pos;
+                time = Second(m4Pos);
+            }
+            int video = 0, sensors = 0, motions = 0;
+            for (int i = 0; i < Channels; i++)
+            {
+                video |= open[i] ? 1 << i : 0;
+                sensors |= sensor[i] ? 1 << i : 0;
+                motions |= motion[i] ? 1 << i : 0;
+            }
+            int index = status == "LIVE-OK" ? (int)gopId : (int)(time - FirstRecorded).TotalSeconds;
+            Reply reply = new Reply { ContentType = "application/octet-stream" };
+            reply.Body = gops.Build(index, q["ifrmonly"] != null, time, status == "LIVE-OK", ++gopId,
+                Channels == 4 ? 2 : 1, video, sensors, motions);
+            reply.Headers["x-mp4-status"] = status;
+            reply.Headers["x-machine-status"] = recording ? "REC" : "STOP";
+            return reply;
+        }
+
+        /// <summary>
+        /// The 1240's sequence reply: every channel's image, channel 1 first.
+        /// </summary>
+        private Reply Sequence(Query q)
+        {
+            MemoryStream all = new MemoryStream();
+            for (int ch = 1; ch <= Channels; ch++)
+            {
+                Query one = Query.Parse("ch=" + ch);
+                one.AddRange(q);
+                byte[] image = Image(one).Body;
+                all.Write(image, 0, image.Length);
+            }
+            return new Reply { ContentType = "image/jpeg", Body = all.ToArray() };
+        }
+
+        /// <summary>
+        /// The 64-byte header of the 1240 (JpegHeader3014).
+        /// </summary>
+        private byte[] Header3014(Frame f)
+        {
+            byte[] h = Header3016(f);
+            h[30] = 1;
+            h[31] = (byte)Math.Abs((int)f.Rate);
+            h[35] = (byte)((f.Sensor ? 0x01 : 0) | (f.Motion ? 0x10 : 0));
+            h[46] = (byte)(f.Playing ? 0x17 : f.Recording ? 0x01 : 0);
+            return h;
+        }
+
+        /// <summary>
+        /// The 64-byte header of the 1340 (JpegHeader3024), then the "JH" segment with the text
+        /// inserted on the channel.
+        /// </summary>
+        private byte[] Header3024(Frame f)
+        {
+            byte[] h = Header3016(f);
+            string text = inserted[f.Channel - 1];
+            BitConverter.GetBytes((ushort)textIndex[f.Channel - 1]).CopyTo(h, 20);
+            h[30] = 1;
+            h[34] = (byte)(f.Recording ? 0x02 : 0);
+            h[35] = (byte)((f.Sensor ? 0x01 : 0) | (f.Motion ? 0x10 : 0));
+            h[40] = (byte)(f.Status == 1 ? 0 : 1);
+            h[47] = (byte)(!f.Playing ? 0 : f.Paused ? 3 : f.Rate < 0 ? 2 : 1);
+            for (int row = 0; row < exceptionTexts.Length && text != ""; row++)
+            {
+                if (exceptionTexts[row] != "" && text.Contains(exceptionTexts[row]))
+                {
+                    h[49] = 1;
+                    h[50] = (byte)(row + 1);
+                    break;
+                }
+            }
+            if (text == "") return h;
+            byte[] line = Encoding.GetEncoding(1252).GetBytes(text);
+            byte[] withText = new byte[h.Length + 17 + line.Length];
+            h.CopyTo(withText, 0);
+            byte[] segment = { 0xFF, 0xE1, 0, (byte)(15 + line.Length), (byte)'J', (byte)'H', 0, 0, 1, 0, (byte)f.Channel };
+            segment.CopyTo(withText, h.Length);
+            line.CopyTo(withText, h.Length + 16);
+            return withText;
+        }
+
+        private void InsertText(int ch, string text)
+        {
+            inserted[ch - 1] = text.Length > 99 ? text.Substring(0, 99) : text;
+            textIndex[ch - 1]++;
+        }
+        #endregion
+
         #region stand-in control
         private string Control(Query q)
         {
@@ -710,6 +859,7 @@ namespace DvrStandIn
                     case "diskfull": diskFull = kv.Value == "1"; break;
                     case "record": Record(kv.Value == "1"); break;
                     case "channel": open[int.Parse(a[0]) - 1] = a[1] == "1"; break;
+                    case "text": InsertText(int.Parse(a[0]), kv.Value.Substring(a[0].Length + 1)); break;
                     default: return "NG standin " + kv.Key;
                 }
             }
