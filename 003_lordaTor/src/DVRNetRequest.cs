@@ -113,8 +113,8 @@ namespace lordaTor
 						this.m_request.Proxy = this.m_WebProxy;
 					}
 
-					// Mono's request goes on in the caller's SynchronizationContext; a UI thread
-					// that then waits for the reply would never let it in, so it begins without.
+					// Mono completes the request through the caller's SynchronizationContext: on a
+					// form's thread, which then blocks in WaitRequest, it would never complete.
 					SynchronizationContext context = SynchronizationContext.Current;
 					SynchronizationContext.SetSynchronizationContext(null);
 					try
