@@ -235,6 +235,7 @@ namespace VALDATO
 				lastBoxContainer = null;
 			}
 			PopupInfo popup = new PopupInfo(text,pd, receiver, arg);
+			popup.DisplayPeriod = ttl;
 
             // The title becomes "Info " plus the time, ignoring WindowTitle when TimeInTitle is
             // true.

@@ -532,7 +532,7 @@ namespace VALDATO
 
 			// This is paired with the reverse conversion after the page setup dialog, so on metric
 			// regions the margins come back from the dialog in the unit they went in.
-			if ( RegionInfo.CurrentRegion.IsMetric ) {
+			if ( printDoc.PrinterSettings.IsValid && RegionInfo.CurrentRegion.IsMetric ) {
 				printDoc.DefaultPageSettings.Margins = PrinterUnitConvert.Convert(printDoc.DefaultPageSettings.Margins, PrinterUnit.TenthsOfAMillimeter, PrinterUnit.Display);
 			}
 		}

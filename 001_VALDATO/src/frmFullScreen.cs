@@ -183,14 +183,14 @@ namespace VALDATO
             this.dm2.DisplayRTColor = System.Drawing.Color.Red;
             this.dm2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dm2.Location = new System.Drawing.Point(0, 0);
-            this.dm2.MonitorDiskFullWorkState = lordaTor.ImgDiskFullState.False;
-            this.dm2.MonitorMotionAlarmWorkState = lordaTor.ImgMotionAlarmState.False;
+            this.dm2.MonitorDiskFullWorkState = lordaTor.ImgDiskFullState.NoDiskFull;
+            this.dm2.MonitorMotionAlarmWorkState = lordaTor.ImgMotionAlarmState.NoMotion;
             this.dm2.MonitorPlayRate = ((System.Int16)(0));
-            this.dm2.MonitorRecWorkState = lordaTor.ImgRecordState.False;
-            this.dm2.MonitorSensorAlarmWorkState = lordaTor.ImgSensorAlarmState.False;
+            this.dm2.MonitorRecWorkState = lordaTor.ImgRecordState.NoRecord;
+            this.dm2.MonitorSensorAlarmWorkState = lordaTor.ImgSensorAlarmState.NoSensorAlarm;
             this.dm2.MonitorTextInsIndex = ((System.Byte)(0));
             this.dm2.MonitorVlossWorkState = ((System.Byte)(255));
-            this.dm2.MonitorWorkState = lordaTor.ImgWorkStatus.False;
+            this.dm2.MonitorWorkState = lordaTor.ImgWorkStatus.None;
             this.dm2.Name = "dm2";
             this.dm2.SequencePlayTimeOut = 15000;
             this.dm2.SequencePlayUri = null;
@@ -307,7 +307,7 @@ namespace VALDATO
 
         public void Display(System.Uri uUri, int intChannelNo, int intRealChannelID)
         {
-            this.dm2.DivisionMode = DivisionMode.One;
+            this.dm2.DivisionMode = DivisionMode.Division1;
 
             if (uUri != null)
             {
@@ -389,7 +389,7 @@ namespace VALDATO
             // Choosing the layout already checked does nothing, so the tiles are not restarted.
             if (((MenuItem)sender).Checked) return;
 
-            this.dm2.DivisionMode = DivisionMode.Sixteen;
+            this.dm2.DivisionMode = DivisionMode.Division16;
             foreach (MenuItem mItem in this.ctxMenuDivision.MenuItems)
             {
                 // Menu items are matched by Text, so the localized texts from InitializeString
@@ -415,7 +415,7 @@ namespace VALDATO
         {
             if (((MenuItem)sender).Checked) return;
 
-            this.dm2.DivisionMode = DivisionMode.Nine;
+            this.dm2.DivisionMode = DivisionMode.Division9;
             foreach (MenuItem mItem in this.ctxMenuDivision.MenuItems)
             {
                 if (mItem.Text == ((MenuItem)sender).Text)
@@ -437,7 +437,7 @@ namespace VALDATO
         {
             if (((MenuItem)sender).Checked) return;
 
-            this.dm2.DivisionMode = DivisionMode.Thirteen;
+            this.dm2.DivisionMode = DivisionMode.Division13;
             foreach (MenuItem mItem in this.ctxMenuDivision.MenuItems)
             {
                 if (mItem.Text == ((MenuItem)sender).Text)
@@ -459,7 +459,7 @@ namespace VALDATO
         {
             if (((MenuItem)sender).Checked) return;
 
-            this.dm2.DivisionMode = DivisionMode.Ten;
+            this.dm2.DivisionMode = DivisionMode.Division10;
             foreach (MenuItem mItem in this.ctxMenuDivision.MenuItems)
             {
                 if (mItem.Text == ((MenuItem)sender).Text)
@@ -481,7 +481,7 @@ namespace VALDATO
         {
             if (((MenuItem)sender).Checked) return;
 
-            this.dm2.DivisionMode = DivisionMode.Eight;
+            this.dm2.DivisionMode = DivisionMode.Division8;
             foreach (MenuItem mItem in this.ctxMenuDivision.MenuItems)
             {
                 if (mItem.Text == ((MenuItem)sender).Text)
@@ -503,7 +503,7 @@ namespace VALDATO
         {
             if (((MenuItem)sender).Checked) return;
 
-            this.dm2.DivisionMode = DivisionMode.Six;
+            this.dm2.DivisionMode = DivisionMode.Division6;
             foreach (MenuItem mItem in this.ctxMenuDivision.MenuItems)
             {
                 if (mItem.Text == ((MenuItem)sender).Text)
@@ -525,7 +525,7 @@ namespace VALDATO
         {
             if (((MenuItem)sender).Checked) return;
 
-            this.dm2.DivisionMode = DivisionMode.Four;
+            this.dm2.DivisionMode = DivisionMode.Division4;
             foreach (MenuItem mItem in this.ctxMenuDivision.MenuItems)
             {
                 if (mItem.Text == ((MenuItem)sender).Text)
@@ -547,7 +547,7 @@ namespace VALDATO
         {
             if (((MenuItem)sender).Checked) return;
 
-            this.dm2.DivisionMode = DivisionMode.One;
+            this.dm2.DivisionMode = DivisionMode.Division1;
             foreach (MenuItem mItem in this.ctxMenuDivision.MenuItems)
             {
                 if (mItem.Text == ((MenuItem)sender).Text)
@@ -586,7 +586,7 @@ namespace VALDATO
             this.dm2.AllStop();
             if (this.mDisplayType == InitDisplayType.SingleChannel)
             {
-                this.dm2.DivisionMode = DivisionMode.One;
+                this.dm2.DivisionMode = DivisionMode.Division1;
 
                 this.dm2.Channels[1].Uri = this.muCurUri;
                 if (this.dm2.VideoReceiver != null)

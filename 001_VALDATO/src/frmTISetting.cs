@@ -265,7 +265,7 @@ namespace VALDATO {
 			this.butRefesh.Name = "butRefesh";
 			this.butRefesh.TabIndex = 4;
 			this.butRefesh.Text = "Refresh";
-			this.butRefesh.Size = new System.Drawing.Size(75, 20);
+			this.butRefesh.Size = new System.Drawing.Size(75, 22);
 			this.butRefesh.Click += new System.EventHandler(this.butRefesh_Click);
 			// 
 			// picDownload
@@ -484,7 +484,7 @@ namespace VALDATO {
 			this.butRefesh1.Name = "butRefesh1";
 			this.butRefesh1.TabIndex = 4;
 			this.butRefesh1.Text = "Refresh";
-			this.butRefesh1.Size = new System.Drawing.Size(75, 20);
+			this.butRefesh1.Size = new System.Drawing.Size(75, 22);
 			this.butRefesh1.Click += new System.EventHandler(this.butRefesh1_Click);
 			// 
 			// picDownload1
