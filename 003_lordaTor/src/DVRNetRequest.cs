@@ -113,7 +113,18 @@ namespace lordaTor
 						this.m_request.Proxy = this.m_WebProxy;
 					}
 
-					ar = m_request.BeginGetResponse(cb, this);
+					// Mono's request goes on in the caller's SynchronizationContext; a UI thread
+					// that then waits for the reply would never let it in, so it begins without.
+					SynchronizationContext context = SynchronizationContext.Current;
+					SynchronizationContext.SetSynchronizationContext(null);
+					try
+					{
+						ar = m_request.BeginGetResponse(cb, this);
+					}
+					finally
+					{
+						SynchronizationContext.SetSynchronizationContext(context);
+					}
 					// The timeout callback receives the request object as state, so it can abort
 					// it; the wait is one-shot.
 					ThreadPool.RegisterWaitForSingleObject(ar.AsyncWaitHandle, timeoutCb, this.m_request, miTimeOut, true);
