@@ -15,13 +15,9 @@ using Xunit;
 
 namespace Tests
 {
-    [CollectionDefinition("Viewer forms", DisableParallelization = true)]
-    public class ViewerFormsCollection { }
-
     /// <summary>
     /// The forms that frmMain opens: capture, text insertion, popups, against the stand-in.
     /// </summary>
-    [Collection("Viewer forms")]
     public class ViewerFormsTests
     {
         /// <summary>
