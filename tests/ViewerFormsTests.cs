@@ -18,7 +18,7 @@ namespace Tests
     /// <summary>
     /// The forms that frmMain opens: capture, text insertion, popups, against the stand-in.
     /// </summary>
-    public class ViewerFormsTests
+    public partial class ViewerFormsTests
     {
         /// <summary>
         /// Answers the modal dialogs that a click opens: a file dialog gets SavePath, a message
