@@ -23,8 +23,6 @@ namespace Example
 			string machineCode = args[2];
 			int channels = int.Parse(args[3]);
 
-			// each channel's request waits on pool threads under Mono: start with enough of them
-			System.Threading.ThreadPool.SetMinThreads(64, 64);
 			Form form = new Form();
 			form.Text = "DVR " + machineCode + " at " + host + ":" + port;
 			form.ClientSize = new Size(800, 600);
