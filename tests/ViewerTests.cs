@@ -112,9 +112,14 @@ namespace Tests
                 dvr.Control("motion=1,1");
                 Assert.True(Until(() => Application.OpenForms.OfType<PopupInfo>().Count() > popups));
 
-                // V8 and V9's button: text setup and backup for the logged-in recorder
-                ClickToolbar(main, "tbtmTextSetup");
-                Opened<frmTISetting>(main).Close();
+                // V8 and V9's button: text setup, a dialog that its Exit button ends, and backup
+                using (System.Windows.Forms.Timer exit = new System.Windows.Forms.Timer { Interval = 200 })
+                {
+                    exit.Tick += (s, e) => Application.OpenForms.OfType<frmTISetting>().ToList().ForEach(f => Field<Button>(f, "butCancel").PerformClick());
+                    exit.Start();
+                    ClickToolbar(main, "tbtmTextSetup");
+                }
+                Assert.Empty(Application.OpenForms.OfType<frmTISetting>());
                 ClickToolbar(main, "tbtmBackup");
                 Opened<frmBackup>(main).Close();
 

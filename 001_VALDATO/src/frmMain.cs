@@ -833,12 +833,12 @@ namespace VALDATO
 
 		/// <summary>
 		/// Lists the recorder in the device tree and keeps it in the settings file; an empty
-		/// address, a port that is no number or a recorder already listed is refused.
+		/// address, a port that is no number from 1 to 65535 or a recorder already listed is refused.
 		/// </summary>
 		internal TreeNode AddNewDvr(string strDvrIP, string strDvrPort, string strUser, string strPassword)
 		{
 			int intDvrPort;
-			if (strDvrIP == "" || !int.TryParse(strDvrPort, out intDvrPort))
+			if (strDvrIP == "" || !int.TryParse(strDvrPort, out intDvrPort) || intDvrPort < 1 || intDvrPort > 65535)
 			{
 				ShowMessage(MsgAddNewDVR1);
 				return null;
@@ -987,6 +987,7 @@ namespace VALDATO
 				tnLoginDvr.Nodes.Clear();
 				tnLoginDvr = null;
 			}
+			stsBarPanelMainState.Text = "";
 			bLoginFlag = false;
 		}
 
@@ -1106,7 +1107,11 @@ namespace VALDATO
 			{
 				try
 				{
-					System.Diagnostics.Process.Start(strLinkWebSite);
+					// Mono does not shell-execute an address; xdg-open hands it to the desktop's browser.
+					if (Environment.OSVersion.Platform == PlatformID.Unix)
+						System.Diagnostics.Process.Start("xdg-open", strLinkWebSite);
+					else
+						System.Diagnostics.Process.Start(strLinkWebSite);
 				}
 				catch (System.ComponentModel.Win32Exception ex)
 				{
@@ -1129,7 +1134,7 @@ namespace VALDATO
 			else if (e.Button == tbtmTextSetup)
 			{
 				fTISetting = new frmTISetting(m_dw);
-				fTISetting.Show(this);
+				fTISetting.ShowDialog(this);
 			}
 		}
 

@@ -3228,8 +3228,8 @@ namespace lordaTor
 			private void initImageIcon()
 			{
 				string StartPath = System.Windows.Forms.Application.StartupPath + "\\stateGif\\";
-				alarmImage = System.Drawing.Image.FromFile(StartPath + "AlarmOnPic.gif");
-				motionImage = System.Drawing.Image.FromFile(StartPath + "MotionOnPic.gif");					
+				alarmImage = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(StartPath + "AlarmOnPic.gif")));
+				motionImage = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(StartPath + "MotionOnPic.gif")));					
 			}
 			private Image GetAlarmImage()
 			{
