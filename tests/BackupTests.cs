@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using AviFile;
+using lordaTor;
 using VALDATO;
 using VALDATO.Class;
 using Xunit;
@@ -45,6 +46,20 @@ namespace Tests
         private T Get<T>(string field)
         {
             return (T)typeof(frmBackup).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        /// <summary>
+        /// Types into the box's text, as a user does; its Value is left as it was.
+        /// </summary>
+        private void Type(string box, string text)
+        {
+            foreach (Control edit in Get<NumericUpDown>(box).Controls)
+            {
+                if (edit is TextBox)
+                {
+                    edit.Text = text;
+                }
+            }
         }
 
         private void Click(string button)
@@ -135,7 +150,7 @@ namespace Tests
         public void AviBackupStartsANewFileAtTheSizeLimit()
         {
             Get<TextBox>("txtAviPath").Text = folder;
-            Get<NumericUpDown>("numFrameRate").Value = 15;
+            Get<NumericUpDown>("numFrameRate").Value = 10;
             Get<ComboBox>("cboFrameSize").SelectedIndex = 4;
             Play(0, "cboSelChannel", "dtPicker2", "butStartPlay");
             Click("butStartBackup");
@@ -204,17 +219,16 @@ namespace Tests
             Assert.Equal("Please play a channel before you start the backup.", Answer(() => Click("butStartBackup")));
 
             Play(0, "cboSelChannel", "dtPicker2", "butStartPlay");
-            NumericUpDown rate = Get<NumericUpDown>("numFrameRate");
-            foreach (Control box in rate.Controls)
-            {
-                if (box is TextBox)
-                {
-                    box.Text = "20";
-                }
-            }
-            Assert.Equal("Please enter a number from 1 to 15.", Answer(() => Click("butStartBackup")));
-            Assert.Equal(15, rate.Value);
+            // the rate's ceiling is the configured backup rate
+            Type("numFrameRate", "20");
+            Assert.Equal("Please enter a number from 1 to " + AppConstant.MaxBackupFramePerSecond + ".", Answer(() => Click("butStartBackup")));
+            Assert.Equal(AppConstant.MaxBackupFramePerSecond, Get<NumericUpDown>("numFrameRate").Value);
             Assert.True(Get<Button>("butStartBackup").Enabled);
+            // a number typed after the refusal is the one the backup takes
+            Type("numFrameRate", "4");
+            Click("butStartBackup");
+            Assert.Equal(4, Get<NumericUpDown>("numFrameRate").Value);
+            Click("butStopBackup");
 
             Get<TabControl>("tabBackup").SelectedIndex = 1;
             Get<TextBox>("txtEditAviFile").Text = "";

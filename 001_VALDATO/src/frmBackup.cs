@@ -500,6 +500,8 @@ namespace VALDATO
             }
             pnlEditor.Enabled = false;
             butStopBackup.Enabled = butStopBackupJpg.Enabled = false;
+            // A tile gets no more images a second than this, so a higher backup rate would play fast.
+            numFrameRate.Maximum = AppConstant.MaxBackupFramePerSecond;
             // Mono draws no text in a right-aligned NumericUpDown, nor in a label lower than its font.
             foreach (NumericUpDown num in new NumericUpDown[] { numFrameRate, numMaxSize, numMaxFrame, numEditFrameRate, numJpgMaxFrame })
             {
@@ -577,7 +579,8 @@ namespace VALDATO
 
         /// <summary>
         /// Typed text outside the control's range, or no number, is refused with a message and
-        /// replaced by the nearest allowed value. While typing, an empty box passes.
+        /// replaced by the nearest allowed value. While typing, an empty box passes. An accepted
+        /// number becomes the control's Value, which Mono does not always take from the text.
         /// </summary>
         private bool CheckRange(NumericUpDown num, bool leaving)
         {
@@ -585,6 +588,7 @@ namespace VALDATO
             bool isNumber = decimal.TryParse(num.Text, NumberStyles.Number, ci, out value);
             if ((isNumber && value >= num.Minimum && value <= num.Maximum) || (!leaving && num.Text.Trim() == ""))
             {
+                if (isNumber) num.Value = value;
                 return true;
             }
             MessageBox.Show(this, string.Format(Ui46, num.Minimum, num.Maximum), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -758,22 +762,23 @@ namespace VALDATO
 
         private void butForward_Click(object sender, System.EventArgs e)
         {
-            if (IsPlaying(dm1)) m_dw.DoForward();
+            // Forward and reward resume a paused playback.
+            if (IsPlaying(dm1) && m_dw.DoForward()) statusBarPanel1.Text = Ui39;
         }
 
         private void butJpgForward_Click(object sender, System.EventArgs e)
         {
-            if (IsPlaying(dm2)) m_dw.DoForward();
+            if (IsPlaying(dm2) && m_dw.DoForward()) statusBarPanel5.Text = Ui39;
         }
 
         private void butReward_Click(object sender, System.EventArgs e)
         {
-            if (IsPlaying(dm1)) m_dw.DoReward();
+            if (IsPlaying(dm1) && m_dw.DoReward()) statusBarPanel1.Text = Ui39;
         }
 
         private void butJpgReward_Click(object sender, System.EventArgs e)
         {
-            if (IsPlaying(dm2)) m_dw.DoReward();
+            if (IsPlaying(dm2) && m_dw.DoReward()) statusBarPanel5.Text = Ui39;
         }
 
         private void chkMarkRecTime_CheckedChanged(object sender, System.EventArgs e)
@@ -836,7 +841,8 @@ namespace VALDATO
         private void butStartBackup_Click(object sender, System.EventArgs e)
         {
             string folder = txtAviPath.Text.Trim();
-            if (!bStopBackupWork || !CanStartBackup(folder, dm1) || !CheckRange(numFrameRate, true))
+            if (!bStopBackupWork || !CanStartBackup(folder, dm1) || !CheckRange(numFrameRate, true)
+                || !CheckRange(numMaxSize, true) || !CheckRange(numMaxFrame, true))
             {
                 return;
             }
@@ -856,7 +862,7 @@ namespace VALDATO
         private void butStartBackupJpg_Click(object sender, System.EventArgs e)
         {
             string folder = txtJpgPath.Text.Trim();
-            if (!bJpgStopBackupWork || !CanStartBackup(folder, dm2))
+            if (!bJpgStopBackupWork || !CanStartBackup(folder, dm2) || !CheckRange(numJpgMaxFrame, true))
             {
                 return;
             }
