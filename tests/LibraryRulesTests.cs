@@ -154,6 +154,13 @@ namespace Tests
 
             host = Serve(s => Thread.Sleep(1500)).Split(':');
             Assert.Equal(HttpStatus.Timeout, DVRUtil.TestConnect(host[0], int.Parse(host[1]), null, 300));
+
+            // a closed port: nothing listens there
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            Assert.Equal(HttpStatus.Timeout, DVRUtil.TestConnect("127.0.0.1", port, null, 3000));
         }
 
         [Fact]

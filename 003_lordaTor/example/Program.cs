@@ -1,5 +1,6 @@
 // The library's example: a DivisionMonitor on a form, running the live channels of one recorder.
 //   mono Example.exe <address> <port> <machineCode> <channels>
+// It first writes on the console whether the recorder answers: OK, NeedProxy or Timeout.
 // The status line shows the recording, alarm and disk-full events that the monitor raises.
 using System;
 using System.Drawing;
@@ -22,6 +23,7 @@ namespace Example
 			int port = int.Parse(args[1]);
 			string machineCode = args[2];
 			int channels = int.Parse(args[3]);
+			Console.WriteLine("TestConnect " + host + ":" + port + ": " + DVRUtil.TestConnect(host, port, null, 3000));
 
 			Form form = new Form();
 			form.Text = "DVR " + machineCode + " at " + host + ":" + port;

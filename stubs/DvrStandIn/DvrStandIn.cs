@@ -57,9 +57,10 @@
 //   headers x-mp4-status: LIVE-OK, PLAY-OK, PLAY-END, PLAY-TOP; x-machine-status: REC or STOP.
 // 1240 (4 channels): /sequence.jpg[?net_id=<id>&play=f|r] every channel's image, channel 1
 //   first, five a second; each with the JpegHeader3014 header (alarm bits 35, mode 46: 01
-//   recording, 17 playing; rate 31).
+//   recording, 17 playing; rate 31). The alarm bits are the recorder's, in every channel's
+//   image: bit ch-1 for each channel whose sensor is on, 0x10 while any channel has motion.
 // 1340 (4 channels): /image.jpg with the JpegHeader3024 header (text index 20-21, record bit
-//   34, alarm bits 35, video 40, mode 47: 1 playing, 2 backwards, 3 paused, text exception 49
+//   34, alarm bits 35 as the 1240's, video 40, mode 47: 1 playing, 2 backwards, 3 paused, text exception 49
 //   and its row 50), then an APP1 segment "JH" with the text inserted on that channel; the
 //   index counts a channel's insertions.
 //   /standin?text=<ch>,<text>       inserts a line of text (a cash register's, say) on a channel
@@ -794,6 +795,19 @@ namespace DvrStandIn
         }
 
         /// <summary>
+        /// The 1240's and 1340's live alarm byte, the same in every channel's image.
+        /// </summary>
+        private byte Alarms()
+        {
+            int bits = 0;
+            for (int i = 0; i < Channels; i++)
+            {
+                bits |= (sensor[i] ? 1 << i : 0) | (motion[i] ? 0x10 : 0);
+            }
+            return (byte)bits;
+        }
+
+        /// <summary>
         /// The 64-byte header of the 1240 (JpegHeader3014).
         /// </summary>
         private byte[] Header3014(Frame f)
@@ -801,7 +815,7 @@ namespace DvrStandIn
             byte[] h = Header3016(f);
             h[30] = 1;
             h[31] = (byte)Math.Abs((int)f.Rate);
-            h[35] = (byte)((f.Sensor ? 0x01 : 0) | (f.Motion ? 0x10 : 0));
+            h[35] = f.Playing ? (byte)0 : Alarms();
             h[46] = (byte)(f.Playing ? 0x17 : f.Recording ? 0x01 : 0);
             return h;
         }
@@ -817,7 +831,7 @@ namespace DvrStandIn
             BitConverter.GetBytes((ushort)textIndex[f.Channel - 1]).CopyTo(h, 20);
             h[30] = 1;
             h[34] = (byte)(f.Recording ? 0x02 : 0);
-            h[35] = (byte)((f.Sensor ? 0x01 : 0) | (f.Motion ? 0x10 : 0));
+            h[35] = f.Playing ? (byte)0 : Alarms();
             h[40] = (byte)(f.Status == 1 ? 0 : 1);
             h[47] = (byte)(!f.Playing ? 0 : f.Paused ? 3 : f.Rate < 0 ? 2 : 1);
             for (int row = 0; row < exceptionTexts.Length && text != ""; row++)

@@ -78,7 +78,8 @@ namespace Melralin.BlackBox.Socket
                 {
                     throw new HttpNeedProxyException(url, e);
                 }
-                if (e.Status == WebExceptionStatus.Timeout)
+                // a recorder that refuses the connection can't be reached, as one that never answers
+                if (e.Status == WebExceptionStatus.Timeout || e.Status == WebExceptionStatus.ConnectFailure)
                 {
                     throw new HttpConnectionTimeout(url, e);
                 }

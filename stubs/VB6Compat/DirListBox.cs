@@ -1,7 +1,8 @@
 // Stand-in for the VB6 compatibility DirListBox (Microsoft.VisualBasic.Compatibility.VB6),
 // which no registry serves for Mono: lists the current folder's parents and its subfolders;
-// a double-click on a folder enters it before the DoubleClick event is raised. A drive
-// letter such as "c:" stands for the file-system root.
+// a double-click on a folder enters it before the DoubleClick event is raised, or reads the
+// list again when the folder is gone. A drive letter such as "c:" stands for the file-system
+// root.
 using System;
 using System.IO;
 using System.Windows.Forms;
@@ -53,7 +54,10 @@ namespace Microsoft.VisualBasic.Compatibility.VB6
         protected override void OnDoubleClick(EventArgs e)
         {
             Entry entry = SelectedItem as Entry;
-            if (entry != null && entry.FullPath != path)
+            // a folder deleted since the list was read: the list is read again, the folder stays
+            if (entry != null && entry.FullPath != path && !Directory.Exists(entry.FullPath))
+                Fill();
+            else if (entry != null && entry.FullPath != path)
                 Path = entry.FullPath;
             base.OnDoubleClick(e);
         }
