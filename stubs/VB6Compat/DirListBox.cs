@@ -54,11 +54,14 @@ namespace Microsoft.VisualBasic.Compatibility.VB6
         protected override void OnDoubleClick(EventArgs e)
         {
             Entry entry = SelectedItem as Entry;
-            // a folder deleted since the list was read: the list is read again, the folder stays
-            if (entry != null && entry.FullPath != path && !Directory.Exists(entry.FullPath))
-                Fill();
-            else if (entry != null && entry.FullPath != path)
-                Path = entry.FullPath;
+            if (entry != null && entry.FullPath != path)
+            {
+                // a folder deleted since the list was read: the list is read again, the folder stays
+                if (Directory.Exists(entry.FullPath))
+                    Path = entry.FullPath;
+                else
+                    Fill();
+            }
             base.OnDoubleClick(e);
         }
 
