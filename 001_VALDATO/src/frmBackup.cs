@@ -663,9 +663,18 @@ namespace VALDATO
         {
             string msg = (sender == dm1 ? Msgdm1ConnectFail : Msgdm2ConnectFail) + e.ResponseString;
             StatusBarPanel panel = sender == dm1 ? statusBarPanel1 : statusBarPanel5;
+            Post(delegate { panel.Text = msg; });
+        }
+
+        /// <summary>
+        /// Runs the work on the form's thread, from the monitors' and backups' threads; a form
+        /// already closed takes none.
+        /// </summary>
+        private void Post(MethodInvoker work)
+        {
             try
             {
-                this.BeginInvoke((MethodInvoker)delegate { panel.Text = msg; });
+                this.BeginInvoke(work);
             }
             catch (InvalidOperationException)
             {
@@ -951,19 +960,13 @@ namespace VALDATO
         private void ShowBackupStatus(StatusBar bar, string operation, string folder, int frames, long bytes)
         {
             string free = FreeSpace(folder);
-            try
+            Post(delegate
             {
-                this.BeginInvoke((MethodInvoker)delegate
-                {
-                    bar.Panels[0].Text = operation;
-                    bar.Panels[1].Text = Ui27 + " " + free;
-                    bar.Panels[2].Text = Ui28 + " " + frames;
-                    bar.Panels[3].Text = Ui29 + " " + (bytes / 1024).ToString("N0", ci) + " " + Ui45;
-                });
-            }
-            catch (InvalidOperationException)
-            {
-            }
+                bar.Panels[0].Text = operation;
+                bar.Panels[1].Text = Ui27 + " " + free;
+                bar.Panels[2].Text = Ui28 + " " + frames;
+                bar.Panels[3].Text = Ui29 + " " + (bytes / 1024).ToString("N0", ci) + " " + Ui45;
+            });
         }
 
         /// <summary>
@@ -1100,18 +1103,12 @@ namespace VALDATO
 
         private void EndBackupWork(StatusBar bar, string operation, Button butStart, Button butStop)
         {
-            try
+            Post(delegate
             {
-                this.BeginInvoke((MethodInvoker)delegate
-                {
-                    bar.Panels[0].Text = operation;
-                    butStart.Enabled = true;
-                    butStop.Enabled = false;
-                });
-            }
-            catch (InvalidOperationException)
-            {
-            }
+                bar.Panels[0].Text = operation;
+                butStart.Enabled = true;
+                butStop.Enabled = false;
+            });
         }
         #endregion
 
