@@ -437,7 +437,7 @@ namespace VALDATO.Class
 		/// </summary>
 		public string GetImageString(int channelID)
 		{
-			return "http://" + m_strIP + ":" + m_intPort + "/image.jpg?ch=" + channelID;
+			return MainPageUrl + "image.jpg?ch=" + channelID;
 		}
 
 		/// <summary>
@@ -482,7 +482,7 @@ namespace VALDATO.Class
 
 		public string BlankPageUrl
 		{
-			get { return "http://" + m_strIP + ":" + m_intPort + "/blank.htm"; }
+			get { return MainPageUrl + "blank.htm"; }
 		}
 
 		public string MainPageUrl
