@@ -801,6 +801,8 @@ namespace VALDATO
 		private void butPrint_Click(object sender, System.EventArgs e) {
 			try	{
 				if (printDoc.PrinterSettings.IsValid)	{
+					// Mono's preview leaves its own controller on the document; put the default one back so Print reaches the printer
+					printDoc.PrintController = new PrintControllerWithStatusDialog(new StandardPrintController());
 					printDoc.Print();
 				} else {
 					MessageBox.Show(this, MsgbutPrint, "Printer Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
