@@ -180,6 +180,8 @@ namespace Tests
             using (frmImageViewer form = OpenFolder(new frmImageViewer()))
             {
                 Select(form, "capture.jpg");
+                // No printer, even where the machine has a default one: Print() then throws.
+                Get<PrintDocument>(form, "printDoc").PrinterSettings.PrinterName = "";
                 string text = Answer("OK", () => Call(form, "btnPrint_Click", form, EventArgs.Empty));
                 Assert.Equal(new ResReader().ErrorWord, text);
 

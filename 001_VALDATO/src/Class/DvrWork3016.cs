@@ -68,6 +68,11 @@ namespace VALDATO.Class
 			{
 				reply = req.WaitRequest("/vb.htm", "?" + strCommand + (m_strNetID == null ? "" : "&net_id=" + m_strNetID));
 			}
+			catch (ThreadInterruptedException)
+			{
+				// the scan loops end on it
+				throw;
+			}
 			catch (Exception e)
 			{
 				m_strLastMessage = e.Message;
@@ -356,7 +361,16 @@ namespace VALDATO.Class
 		#region text insertion
 		public bool GetTiPhraseList()
 		{
-			string reply = SendCommand("gettiphrase");
+			string reply;
+			try
+			{
+				reply = SendCommand("gettiphrase");
+			}
+			catch (ThreadInterruptedException)
+			{
+				// frmTISetting interrupts its download worker when a new download starts
+				return false;
+			}
 			if (reply == null) return false;
 			dsTextSet ds = new dsTextSet();
 			foreach (string[] kv in ReplyLines(reply))
@@ -373,7 +387,16 @@ namespace VALDATO.Class
 
 		public bool GetTiExceptionList()
 		{
-			string reply = SendCommand("gettiexception");
+			string reply;
+			try
+			{
+				reply = SendCommand("gettiexception");
+			}
+			catch (ThreadInterruptedException)
+			{
+				// frmTISetting interrupts its download worker when a new download starts
+				return false;
+			}
 			if (reply == null) return false;
 			dsTextSet ds = new dsTextSet();
 			foreach (string[] kv in ReplyLines(reply))
