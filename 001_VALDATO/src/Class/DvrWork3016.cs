@@ -359,18 +359,24 @@ namespace VALDATO.Class
 		#endregion
 
 		#region text insertion
-		public bool GetTiPhraseList()
+		/// <summary>
+		/// frmTISetting interrupts its download worker when a new download starts; the download then fails.
+		/// </summary>
+		private string SendTiDownload(string strCommand)
 		{
-			string reply;
 			try
 			{
-				reply = SendCommand("gettiphrase");
+				return SendCommand(strCommand);
 			}
 			catch (ThreadInterruptedException)
 			{
-				// frmTISetting interrupts its download worker when a new download starts
-				return false;
+				return null;
 			}
+		}
+
+		public bool GetTiPhraseList()
+		{
+			string reply = SendTiDownload("gettiphrase");
 			if (reply == null) return false;
 			dsTextSet ds = new dsTextSet();
 			foreach (string[] kv in ReplyLines(reply))
@@ -387,16 +393,7 @@ namespace VALDATO.Class
 
 		public bool GetTiExceptionList()
 		{
-			string reply;
-			try
-			{
-				reply = SendCommand("gettiexception");
-			}
-			catch (ThreadInterruptedException)
-			{
-				// frmTISetting interrupts its download worker when a new download starts
-				return false;
-			}
+			string reply = SendTiDownload("gettiexception");
 			if (reply == null) return false;
 			dsTextSet ds = new dsTextSet();
 			foreach (string[] kv in ReplyLines(reply))
