@@ -98,10 +98,34 @@ namespace Tests
             using (Form form = new Form())
             {
                 DivisionMonitor dm = Monitor(form, dvr, "1340", n => "/image.jpg?ch=" + n);
+                // the model's own alarm events reach a caller that listens to nothing else
+                bool motion = false, sensor = false;
+                dm.WorkStateMotionAlarmChanged += (s, e) => motion |= e.NewMotionAlarmWorkState == ImgMotionAlarmState.Motioning;
+                dm.WorkStateSensorAlarmChanged += (s, e) => sensor |= e.NewSensorAlarmWorkState == ImgSensorAlarmState.SensorAlarming;
                 Until(() => dm.Channels[3].ImageRecordTime != "");
+                dvr.Control("motion=2,1&sensor=4,1");
+                Until(() => motion && sensor);
                 dvr.Control("text=3," + Uri.EscapeDataString("VOID 0.00"));
                 Until(() => dm.Channels[3].TextControl.Text.Contains("VOID 0.00"));
                 Assert.Equal("", dm.Channels[1].TextControl.Text);
+                dm.AllStop();
+            }
+        }
+
+        [Fact]
+        public void EachAlarmEventNeedsOnlyItsOwnSubscriber()
+        {
+            using (StandIn dvr = StandIn.Start("2234"))
+            using (Form form = new Form())
+            {
+                DivisionMonitor dm = Monitor(form, dvr, "2234", n => "/image.jpg?ch=" + n);
+                bool disk = false, sensor = false, motion = false;
+                dm.WorkStateDiskFullChanged += (s, e) => disk |= e.NewDiskFullWorkState == ImgDiskFullState.DiskFulled;
+                dm.WorkStateNotifyIconSensorAlarmChanged += (s, e) => sensor |= e.NewSensorAlarmWorkState == ImgSensorAlarmState.SensorAlarming;
+                dm.WorkStateNotifyIconMotionAlarmChanged += (s, e) => motion |= e.NewMotionAlarmWorkState == ImgMotionAlarmState.Motioning;
+                Until(() => dm.Channels[2].ImageRecordTime != "");
+                dvr.Control("diskfull=1&sensor=2,1&motion=3,1");
+                Until(() => disk && sensor && motion);
                 dm.AllStop();
             }
         }

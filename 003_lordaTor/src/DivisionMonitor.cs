@@ -2659,7 +2659,7 @@ namespace lordaTor
 		public event WorkStateMotionAlarmChangedCallBack WorkStateMotionAlarmChanged =  null;
 		protected virtual void OnWorkStateMotionAlarmChanged(Channel ch,ImgMotionAlarmState dwOldMotionAlarmWorkState,ImgMotionAlarmState dwNewMotionAlarmWorkState, ImgWorkStatus dwNewWorkState)
 		{
-			if (WorkStateRecChanged != null)
+			if (WorkStateMotionAlarmChanged != null)
 			{
 				this.mImgWorkState = dwNewWorkState;				
 				this.mImgMotionAlarmState = dwNewMotionAlarmWorkState;
@@ -2717,7 +2717,7 @@ namespace lordaTor
 		public event WorkStateSensorAlarmChangedCallBack WorkStateSensorAlarmChanged =  null;
 		protected virtual void OnWorkStateSensorAlarmChanged(Channel ch, ImgSensorAlarmState dwOldSensorAlarmWorkState, ImgSensorAlarmState dwNewSensorAlarmWorkState, ImgWorkStatus dwNewWorkState)
 		{
-			if (WorkStateRecChanged != null)
+			if (WorkStateSensorAlarmChanged != null)
 			{
 				this.mImgWorkState = dwNewWorkState;				
 				this.mImgSensorAlarmState = dwNewSensorAlarmWorkState;
@@ -2823,7 +2823,7 @@ namespace lordaTor
 		public event WorkStateNotifyIconMotionAlarmChangedCallBack WorkStateNotifyIconMotionAlarmChanged =  null;
 		protected virtual void OnWorkStateNotifyIconMotionAlarmChanged(Channel ch, ImgMotionAlarmState dwOldMotionAlarmWorkState, ImgMotionAlarmState dwNewMotionAlarmWorkState , string dwstrNotifyIconMessage)
 		{
-			if ((this.WorkStateNotifyIconMotionAlarmChanged != null) & (this.WorkStateRecChanged != null))
+			if (this.WorkStateNotifyIconMotionAlarmChanged != null)
 			{
 				this.mImgMotionAlarmState = dwNewMotionAlarmWorkState;
 				WorkStateNotifyIconMotionAlarmChangedEventArgs e = new WorkStateNotifyIconMotionAlarmChangedEventArgs();						
@@ -2878,7 +2878,7 @@ namespace lordaTor
 		public event WorkStateNotifyIconSensorAlarmChangedCallBack WorkStateNotifyIconSensorAlarmChanged =  null;
 		protected virtual void OnWorkStateNotifyIconSensorAlarmChanged(Channel ch, ImgSensorAlarmState dwOldSensorAlarmWorkState, ImgSensorAlarmState dwNewSensorAlarmWorkState , string dwstrNotifyIconMessage)
 		{
-			if (WorkStateRecChanged != null)
+			if (WorkStateNotifyIconSensorAlarmChanged != null)
 			{				
 				this.mImgSensorAlarmState = dwNewSensorAlarmWorkState;
 				WorkStateNotifyIconSensorAlarmChangedEventArgs e = new WorkStateNotifyIconSensorAlarmChangedEventArgs();						
@@ -2923,7 +2923,7 @@ namespace lordaTor
 		public event WorkStateDiskFullChangedCallBack WorkStateDiskFullChanged =  null;
 		protected virtual void OnWorkStateDiskFullChanged(ImgDiskFullState dwOldDiskFullWorkState, ImgDiskFullState dwNewDiskFullWorkState)
 		{
-			if (WorkStateRecChanged != null)
+			if (WorkStateDiskFullChanged != null)
 			{
 				this.mImgDiskFullState = dwNewDiskFullWorkState;				
 				WorkStateDiskFullChangedEventArgs e = new WorkStateDiskFullChangedEventArgs();						
