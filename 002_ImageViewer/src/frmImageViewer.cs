@@ -1007,7 +1007,7 @@ namespace ImageViewer
             // 400x200 picture, x = y = 92 and the scale is min(0.23, 0.46) = 0.23. The picture is
             // drawn 92x46 at (1, 24).
             int x = w - 2, y = h - 2;
-            if (image.Width <= w && image.Height <= h)
+            if (image.Width <= x && image.Height <= y)
             {
                 int xx = image.Width, yy = image.Height;
                 g.DrawImage(image, (x - xx) / 2 + 1, (y - yy) / 2 + 1, xx, yy);
@@ -1029,6 +1029,7 @@ namespace ImageViewer
             // The frame is drawn at w-1, h-1 because DrawRectangle spans one pixel more than its
             // size. At 93x93 it covers pixels 0 to 93 of the 94 bitmap.
             g.DrawRectangle(p, 0, 0, w - 1, h - 1);
+            p.Dispose();
 
             g.Dispose();
 
