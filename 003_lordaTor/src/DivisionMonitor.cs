@@ -496,6 +496,9 @@ namespace lordaTor
 					default:						
 						break;
 				}
+				// the print fonts are made again at the new sizes
+				this.printDateFont = null;
+				this.printCHFont = null;
 				#endregion
 			}
 		}
@@ -687,6 +690,7 @@ namespace lordaTor
 						}
 						catch (System.Exception excp)
 						{
+							inPut = null;
 						}
 						if (sResponseString.Trim() != "")
 						{
@@ -998,6 +1002,8 @@ namespace lordaTor
 									try
 									{										
 										myCh.ScreenControl.Image = img;										
+										// the shown bitmap reads its stream: the finally below leaves it open
+										inPut = null;
 										myCh.ScreenControl.Refresh();
 									}
 									catch (InvalidOperationException)
@@ -1719,7 +1725,7 @@ namespace lordaTor
 				try
 				{
 					i=0;
-					for (int j=0;j<Channels.LinkCount;j++)
+					for (int j=0;j<Channels.Count;j++)
 					{												
 						if (Channels[j+1].ChannelState != ChannelStatus.Run)
 						{
@@ -1728,7 +1734,7 @@ namespace lordaTor
 							mImgChannelsTextExecption[j] = false;
 						}
 					}					
-					for (i=0;i<Channels.LinkCount;i++)
+					for (i=0;i<Channels.Count;i++)
 					{
 						if(mImgChannelsSensorAlarmState[i] == true ||
 							mImgChannelsMotionAlarmState[i] == true ||
@@ -1814,7 +1820,13 @@ namespace lordaTor
 			Rectangle rcScreenControlbounds,rcBorderControlbounds;
 			int x =0;
 			int y =0;
+			Control[] oldControls = new Control[this.Controls.Count];
+			this.Controls.CopyTo(oldControls, 0);
 			this.Controls.Clear();			
+			foreach (Control oldControl in oldControls)
+			{
+				oldControl.Dispose();
+			}
 			mChannels = new ChannelsCollection();
 			iDivisionCount = this.GetChannelsCountOfMode(dvsType);
 			for ( int i = 1 ; i <= iDivisionCount ; i ++ )
@@ -3969,7 +3981,11 @@ namespace lordaTor
 							if (jHeader.Length == inPut.Length) 
 							{
 								RecordTime = jHeader.DateAndTime;
-								CopyImage = new Bitmap(inPut);
+								// a copy of its own: a bitmap read from a stream needs that stream, closed below
+								using (Bitmap streamImage = new Bitmap(inPut))
+								{
+									CopyImage = new Bitmap(streamImage);
+								}
 								if (this.IsSupportMpeg4() == false)
 								{
 									inPut.Close();									
@@ -4214,7 +4230,7 @@ namespace lordaTor
 						
 						if (dwNewSensorAlarmWorkState != this.lastSensorState)
 						{
-							if (MCODE_3024 != machineCode || MCODE_3021t != machineCode)
+							if (MCODE_3024 != machineCode || MCODE_3021t == machineCode)
 							{
 								this.lastSensorState = dwNewSensorAlarmWorkState;
 								this.GetParent().OnWorkStateNotifyIconSensorAlarmChanged(
@@ -4368,11 +4384,14 @@ namespace lordaTor
 							drawControl = this.picScreen;
 							HasTxt = true;
 						}
-						Bitmap buffer = new Bitmap(this.cacheLastNativeImage,
-							new Size(this.picScreen.Width, this.picScreen.Height));
-
-						ReDrawControl(drawControl, Graphics.FromImage(buffer), machineCode);
-						drawControl.CreateGraphics().DrawImage(buffer, 0, 0);
+						using (Bitmap buffer = new Bitmap(this.cacheLastNativeImage,
+							new Size(this.picScreen.Width, this.picScreen.Height)))
+						using (Graphics bufferGraphics = Graphics.FromImage(buffer))
+						using (Graphics controlGraphics = drawControl.CreateGraphics())
+						{
+							ReDrawControl(drawControl, bufferGraphics, machineCode);
+							controlGraphics.DrawImage(buffer, 0, 0);
+						}
 					}
 				}
 				if (HasTxt)
