@@ -152,6 +152,13 @@ namespace Tests
                 "HTTP/1.0 407 Proxy Authentication Required\r\nContent-Length: 0\r\n\r\n"))).Split(':');
             Assert.Equal(HttpStatus.NeedProxy, DVRUtil.TestConnect(host[0], int.Parse(host[1]), null, 3000));
 
+            // a host that is no recorder: its reply lacks the OK, or is an error page
+            host = Serve(Ok(System.Text.Encoding.ASCII.GetBytes("hello"))).Split(':');
+            Assert.Equal(HttpStatus.Timeout, DVRUtil.TestConnect(host[0], int.Parse(host[1]), null, 3000));
+            host = Serve(s => s.Send(System.Text.Encoding.ASCII.GetBytes(
+                "HTTP/1.0 404 Not Found\r\nContent-Length: 0\r\n\r\n"))).Split(':');
+            Assert.Equal(HttpStatus.Timeout, DVRUtil.TestConnect(host[0], int.Parse(host[1]), null, 3000));
+
             host = Serve(s => Thread.Sleep(1500)).Split(':');
             Assert.Equal(HttpStatus.Timeout, DVRUtil.TestConnect(host[0], int.Parse(host[1]), null, 300));
 

@@ -79,11 +79,11 @@ namespace lordaTor
 					"/vb.htm?getmachinecode", proxy, expireTime);
 
 				str = result.GetStringData();
-				// Both branches return OK; only the proxy and timeout exceptions give another
-				// status, and other exceptions propagate.
+				// A host that answers without OK, as one that answers with an error status, is no
+				// recorder that can be reached: Timeout, as for one that never answers.
 				if (Util.IsStrNull(str) || !str.StartsWith("OK"))
 				{
-					return HttpStatus.OK;
+					return HttpStatus.Timeout;
 				}
 			}
 			catch (HttpNeedProxyException e)
@@ -92,6 +92,11 @@ namespace lordaTor
 				return HttpStatus.NeedProxy;
 			}
 			catch (HttpConnectionTimeout e)
+			{
+				Console.WriteLine(e);
+				return HttpStatus.Timeout;
+			}
+			catch (System.Net.WebException e)
 			{
 				Console.WriteLine(e);
 				return HttpStatus.Timeout;
