@@ -100,7 +100,7 @@ namespace Tests
             JpegHeader3014 h = new JpegHeader3014();
             Assert.True(Parse(h, b));
             Assert.True(h.SensorAlarm && h.MotionAlarm && h.Playing);
-            Assert.False(h.Paused || h.Recording || h.DVRPlaying);
+            Assert.False(h.Paused || h.Recording || h.DVRPlaying || h.VideolossAlarm);
             Assert.Equal(ImageStatus.Normal, h.Status);
             Assert.Equal((short)200, h.PlayRate);
         }

@@ -47,7 +47,8 @@ namespace lordaTor
 
     protected override void checkVideoLossAlarm(byte[] buffer)
     { //  Video Loss Alarm
-      m_bVideolossAlarm = ((buffer[35] & 0x10) > 0);
+      // Byte 35 holds the sensors (0x0F) and motion (0x10); this model carries no video loss.
+      m_bVideolossAlarm = false;
     }
 
     protected override void getImageStatus(byte[] buffer)
