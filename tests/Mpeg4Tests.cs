@@ -238,6 +238,22 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void PointerDecodeReturnsTheBytesItUsed()
+        {
+            MemoryStream clip = new MemoryStream();
+            typeof(DvrStandIn.Recorder).Assembly.GetManifestResourceStream("quad.m4v").CopyTo(clip);
+            IntPtr input = System.Runtime.InteropServices.Marshal.AllocHGlobal((int)clip.Length);
+            IntPtr output = System.Runtime.InteropServices.Marshal.AllocHGlobal(352 * 240 * 3);
+            System.Runtime.InteropServices.Marshal.Copy(clip.ToArray(), 0, input, (int)clip.Length);
+            XvidDecoderWrap decoder = new XvidDecoderWrap();
+            // the clip's VOL, then its first picture
+            Assert.True(decoder.Decode(input, output, (int)clip.Length) > 0);
+            decoder.Close();
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(input);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(output);
+        }
+
         private static string Next(BlockingCollection<string> urls)
         {
             string url;

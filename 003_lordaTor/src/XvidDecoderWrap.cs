@@ -97,7 +97,7 @@ namespace lordaTor
     public int Decode(IntPtr istream , IntPtr ostream, int in_size)
     {
       int returnSize = 0;
-      DecodeMpeg4(id, istream, ostream, in_size, true);
+      returnSize = DecodeMpeg4(id, istream, ostream, in_size, true);
       return returnSize;
     }
 
@@ -106,14 +106,15 @@ namespace lordaTor
     /// </summary>
     ~XvidDecoderWrap()
     {
-      // The finalizer releases the handle, so calling Close first means the same handle is deleted
-      // twice.
-      DeleteXvidDecoder(id);
+      // The finalizer releases the handle unless Close already did.
+      if( id != -1 )
+        DeleteXvidDecoder(id);
     }
 
     public void Close()
     {
       DeleteXvidDecoder(id);
+      id = -1;
     }
     #endregion public functions
   }
