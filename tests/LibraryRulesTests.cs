@@ -171,6 +171,50 @@ namespace Tests
         }
 
         [Fact]
+        public void NetRequestWaitsForItsOwnReply()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext c = listener.GetContext();
+                        byte[] body = System.Text.Encoding.ASCII.GetBytes("OK getmachinecode=2234");
+                        c.Response.ContentType = "text/html; charset=utf-8";
+                        c.Response.OutputStream.Write(body, 0, body.Length);
+                        c.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+
+            DVRNetRequest req = new DVRNetRequest("127.0.0.1", port, null);
+            req.Timeout = 3000;
+            try
+            {
+                // a text reply whose type names its charset
+                Assert.Equal("OK getmachinecode=2234", req.WaitRequest("/vb.htm", "?getmachinecode"));
+                // a DoRequest that has finished, and left the signal set
+                req.DoRequest("/vb.htm", "?getmachinecode");
+                Assert.True(req.CompleteSignal.WaitOne(5000));
+                req.CompleteSignal.Set();
+                Assert.Equal("OK getmachinecode=2234", req.WaitRequest("/vb.htm", "?getmachinecode"));
+            }
+            finally
+            {
+                listener.Close();
+            }
+        }
+
+        [Fact]
         public void SequenceReplySplitsIntoChannels()
         {
             DateTime t = new DateTime(2026, 12, 1, 8, 0, 0);

@@ -146,7 +146,8 @@ namespace lordaTor
 				try
 				{
 					this.m_response = (HttpWebResponse)m_request.EndGetResponse(rs);
-					m_contentType = m_response.ContentType;
+					// Without its parameters: "text/html; charset=utf-8" is text/html.
+					m_contentType = m_response.ContentType.Split(';')[0].Trim();
 				}
 				catch (WebException we)
 				{
@@ -165,6 +166,9 @@ namespace lordaTor
 						{
 							bProxyAuthenticationRequired = true;
 						}
+
+						// The error reply holds its connection until it is closed.
+						response.Close();
 					}
 
 					// The flag is set before rethrowing so that OnComplete can still report it.
@@ -247,6 +251,11 @@ namespace lordaTor
 				}
 				catch (Exception e)
 				{
+					// A read that fails ends the request: the response and its stream are closed.
+					if(m_response != null)
+					{
+						m_response.Close();
+					}
 					throw e;
 				}
 				return 0;				
@@ -528,6 +537,8 @@ namespace lordaTor
 
 				RState.SpecifiedRespType = this.SpecifiedRespType;
 
+				// A signal that an earlier DoRequest left set would end the wait before this reply.
+				CompleteSignal.Reset();
 				RState.BeginGetResponse(new AsyncCallback(respCallback), new WaitOrTimerCallback(this.TimeoutCallback));
 
 				// Blocks until OnComplete sets the signal; a timeout without a later completion
@@ -569,6 +580,7 @@ namespace lordaTor
 
 				RState.SpecifiedRespType = this.SpecifiedRespType;
 
+				CompleteSignal.Reset();
 				RState.BeginGetResponse(new AsyncCallback(respCallback), new WaitOrTimerCallback(this.TimeoutCallback));
 
 				CompleteSignal.WaitOne();
@@ -615,6 +627,7 @@ namespace lordaTor
 
 				RState.SpecifiedRespType = this.SpecifiedRespType;
 
+				CompleteSignal.Reset();
 				RState.BeginGetResponse(new AsyncCallback(respCallback), new WaitOrTimerCallback(this.TimeoutCallback));
 
 				CompleteSignal.WaitOne();
