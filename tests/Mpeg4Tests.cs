@@ -239,6 +239,28 @@ namespace Tests
         }
 
         [Fact]
+        public void ReceiverStepsAndStopsWithoutHanging()
+        {
+            StandIn dvr = StandIn.Start("1347");
+            DVRVideoReceiver receiver = new DVRVideoReceiver(StandIn.Host, dvr.Port, null, false);
+            receiver.AddViewerPosAndChannel(0, 0);
+            Assert.NotNull(receiver.GetVideoDataFromQueue(0, 10000));
+
+            // paused, and the recorder gone: the steps take the frames left, then one gets none
+            receiver.Pause(true);
+            dvr.Dispose();
+            Thread step = new Thread(() => { do receiver.SetForwardStep(); while (receiver.GetVideoDataFromQueue(0, 0) != null); }) { IsBackground = true };
+            step.Start();
+            Assert.True(step.Join(70000));
+
+            // the last viewer leaves while the receive thread clears the queues for the new mode
+            Thread leave = new Thread(() => { lock (receiver) { receiver.Live(); Thread.Sleep(1500); receiver.RemoveViewerPosAndChannel(0, 0); } }) { IsBackground = true };
+            leave.Start();
+            Assert.True(leave.Join(10000));
+            Assert.False(receiver.IsRunning());
+        }
+
+        [Fact]
         public void PointerDecodeReturnsTheBytesItUsed()
         {
             MemoryStream clip = new MemoryStream();

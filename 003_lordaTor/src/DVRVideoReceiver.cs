@@ -264,7 +264,8 @@ namespace lordaTor
 
         private void ClearQueue(int viewerPos)
         {
-            lock(this)
+            // Not the object lock: Stop's callers hold it while they join the threads that clear.
+            lock(videoDataMap)
             {
                 BlockingQueue queue = (BlockingQueue)videoDataMap[viewerPos.ToString()];
                 if(queue!=null)
@@ -470,11 +471,10 @@ namespace lordaTor
             if(Util.IsStrNull(data)==false)
             {
                 string[] modeStr=data.Split(new char[] { '-' }, 2);
+                status = new VideoStatus();
 
                 if(modeStr.Length>=2)
                 {
-                    status = new VideoStatus();
-
                     if("PLAY".Equals(modeStr[0]))
                     {
                         status.VideoMode = VideoMode.playback;
@@ -1356,7 +1356,8 @@ namespace lordaTor
                                 // force receive an image from host
                                 isForceReceiveImage = true;
 
-                                while( isRunFlag && queue.Count == 0)
+                                // no longer than the receive thread waits for that GOP
+                                for( int wait = 0; isRunFlag && queue.Count == 0 && wait < MAX_TIME_WAIT_RECEIVE_GOP; wait += 100 )
                                 {
                                     Thread.Sleep(100);
                                 }
