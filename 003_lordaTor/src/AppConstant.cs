@@ -72,6 +72,7 @@ namespace lordaTor
 
                     }
                 }
+                objReader.Close();
             }
         }
 

@@ -76,6 +76,7 @@ namespace lordaTor.AudioPlayer
 			byte[] WaveArray = new byte[(int)WaveStream.Length];
 			WaveStream.Position = 0;
 			WaveStream.Read(WaveArray, 0, (int)WaveStream.Length);
+			WaveStream.Close();
 
             return WaveArray;
 		}
