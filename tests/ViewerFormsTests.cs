@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -158,8 +160,15 @@ namespace Tests
                     Assert.Equal("Please revise error.", dialogs.Messages.Last());
                     phrases[2]["PhraseText"] = "Gate door";
                     phrases[99]["PhraseText"] = "Last one";
+                    // a click on a column header sorts the grid; each phrase still goes to its number
+                    phrases.Sort = "PhraseText DESC";
                     Field<Button>(form, "butConfirm").PerformClick();
                     Assert.Equal("Update Finsihed.", dialogs.Messages.Last());
+                    // the recorder refuses the batches (here: the session logged out)
+                    Assert.True(work.DoLogout());
+                    Field<Button>(form, "butConfirm").PerformClick();
+                    Assert.Equal("Update Fail.", dialogs.Messages.Last());
+                    Assert.True(work.DoLogin("admin", "admin"));
 
                     Field<TabControl>(form, "tabControl1").SelectedIndex = 1;
                     DataView exceptions = Loaded(form, "dataGrid2", 26);
@@ -167,9 +176,29 @@ namespace Tests
                     exceptions[0]["Count"] = 3;
                     exceptions[0]["FTP"] = true;
                     exceptions[24]["ExceptionText"] = "12.5";
+                    exceptions.Sort = "ExceptionText DESC";
                     Field<Button>(form, "butConfirm1").PerformClick();
                     Assert.Equal("Update Finsihed.", dialogs.Messages.Last());
+                    Assert.True(work.DoLogout());
+                    Field<Button>(form, "butConfirm1").PerformClick();
+                    Assert.Equal("Update Fail.", dialogs.Messages.Last());
+                    Assert.True(work.DoLogin("admin", "admin"));
                 }
+
+                // closed while the phrases still download from a recorder that does not answer:
+                // the download ends with the form, before it could call back into it
+                TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+                silent.Start();
+                DvrWork3016 mute = new DvrWork3016();
+                mute.StartWork(StandIn.Host, ((IPEndPoint)silent.LocalEndpoint).Port, null, "");
+                frmTISetting closed = new frmTISetting(mute);
+                closed.Show();
+                using (TcpClient held = silent.AcceptTcpClient())
+                {
+                    closed.Close();
+                    Assert.False(Field<Thread>(closed, "tdPhraseList").IsAlive);
+                }
+                silent.Stop();
 
                 Assert.True(work.GetTiPhraseList());
                 DataRow[] p = work.PhraseList.Tables[0].Select("", "Index");

@@ -100,6 +100,14 @@ namespace VALDATO {
 			StartGetPhraseList();
 		}
 
+		/// <summary>
+		/// The downloads call back into this form, so they end when it closes.
+		/// </summary>
+		private void frmTISetting_Closed(object sender, System.EventArgs e) {
+			AbortGetPhraseList();
+			AbortGetExceptionList();
+		}
+
 		#region Windows Forms Generated Code
 
 		/// <summary>
@@ -549,6 +557,7 @@ namespace VALDATO {
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Text Insertion Setting";
 			this.Load += new System.EventHandler(this.frmTISetting_Load);
+			this.Closed += new System.EventHandler(this.frmTISetting_Closed);
 			this.tabControl1.ResumeLayout(false);
 			this.tbPhrase.ResumeLayout(false);
 			this.gbPlay.ResumeLayout(false);
@@ -647,8 +656,7 @@ namespace VALDATO {
 				dv.AllowDelete = false;
 				dv.AllowEdit = true;
 				dv.AllowNew = false;
-				// Sorting by Index makes grid row i the (i+1)-th entry. The Update handlers rely
-				// on this when they read rows by position.
+				// Sorting by Index shows the rows in number order.
 				dv.Sort = "Index";
 
 				dataGrid1.DataSource = dv;
@@ -804,7 +812,9 @@ namespace VALDATO {
 			try
 			{
 			// Ten batches of ten rows. k is 1, 11, ..., 91, and each batch is prefixed with k. For
-			// example, k = 11 sends grid rows 10 to 19. This needs 100 rows in the grid.
+			// example, k = 11 sends rows 10 to 19 in Index order, whatever column the grid is
+			// sorted by. This needs 100 rows.
+			DataRow[] drIndex = dsTextSet1.Tables[0].Select("", "Index");
 			for (int k = 1; k < 100 ; k += 10)
 			{
 				setting = k.ToString();
@@ -812,14 +822,18 @@ namespace VALDATO {
 				{			
 					string DataString = "";
 					// An empty entry is sent as "%20" instead of an empty value.
-					if (dataGrid1[i,1].ToString().Trim() == "")
+					if (drIndex[i]["PhraseText"].ToString().Trim() == "")
 						DataString = "%20";
 					else
-						DataString = dataGrid1[i,1].ToString().Trim(); 
+						DataString = drIndex[i]["PhraseText"].ToString().Trim(); 
 					setting += "&value=" + DataString;		
 				}
 
-				m_dw.SetTiPhraseList(setting);
+				if (!m_dw.SetTiPhraseList(setting))
+				{
+					MessageBox.Show("Update Fail.","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+					return;
+				}
 			}
 			MessageBox.Show("Update Finsihed.","Information",MessageBoxButtons.OK,MessageBoxIcon.Information);
 			}
@@ -879,6 +893,8 @@ namespace VALDATO {
 				DataView dvTotalRecord = dataGrid2.DataSource as DataView;
 				if (dvTotalRecord != null)
 					iTotalRecord = dvTotalRecord.Count;
+				// Rows are read in Index order, whatever column the grid is sorted by.
+				DataRow[] drIndex = dsTextSet2.Tables[0].Select("", "Index");
 
 
 				// Rows are sent in pages of at most 8, with the last page taking the remainder.
@@ -915,29 +931,28 @@ namespace VALDATO {
 					for (int k = 0; k < iTotalArray[l] ; k++)
 					{			
 						string DataString = "";
-						if (dataGrid2[arrindex + k,1].ToString().Trim() == "")
+						if (drIndex[arrindex + k]["ExceptionText"].ToString().Trim() == "")
 							DataString = "%20";
 						else
-							DataString = dataGrid2[arrindex + k,1].ToString().Trim(); 
+							DataString = drIndex[arrindex + k]["ExceptionText"].ToString().Trim(); 
 						setting  += "&value=" + DataString;	
 
-						// Fields are read by position in dataGridTableStyle2: 2 Count, 3
-						// ResetTime, 4 to 7 Buzzer/Flag/NotifyRemote/FTP, 8 DWELL. Reordering the
-						// column styles changes what is sent.
-						setting2 += "&value=" + dataGrid2[arrindex + k,2].ToString().Trim();		
-						setting2 += "," + dataGrid2[arrindex + k,3].ToString().Trim();		
-						setting2 += "," + ((bool)dataGrid2[arrindex + k,4] ? "1" : "0");		
-						setting2 += "," + ((bool)dataGrid2[arrindex + k,5] ? "1" : "0");		
-						setting2 += "," + ((bool)dataGrid2[arrindex + k,6] ? "1" : "0");		
-						setting2 += "," + ((bool)dataGrid2[arrindex + k,7] ? "1" : "0");		
-						setting2 += "," + dataGrid2[arrindex + k,8].ToString().Trim();		
+						// Fields are sent in this order: Count, ResetTime, Buzzer/Flag/NotifyRemote/FTP,
+						// DWELL.
+						setting2 += "&value=" + drIndex[arrindex + k]["Count"].ToString().Trim();		
+						setting2 += "," + drIndex[arrindex + k]["ResetTime"].ToString().Trim();		
+						setting2 += "," + ((bool)drIndex[arrindex + k]["Buzzer"] ? "1" : "0");		
+						setting2 += "," + ((bool)drIndex[arrindex + k]["Flag"] ? "1" : "0");		
+						setting2 += "," + ((bool)drIndex[arrindex + k]["NotifyRemote"] ? "1" : "0");		
+						setting2 += "," + ((bool)drIndex[arrindex + k]["FTP"] ? "1" : "0");		
+						setting2 += "," + drIndex[arrindex + k]["DWELL"].ToString().Trim();		
 					}				
 
-					// A failed page only shows a message. Later pages are still sent, and "Update
-					// Finsihed" is still shown at the end.
+					// A failed page shows a message and ends the update; later pages are not sent.
 					if (!m_dw.SetTiExceptionList(setting, setting2))
 					{
 						MessageBox.Show("Update Fail.","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+						return;
 					}
 
 					arrindex += iTotalArray[l];
