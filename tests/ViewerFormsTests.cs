@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
@@ -273,11 +274,19 @@ namespace Tests
                 Assert.True(PumpUntil(() => 3.Equals(called)));
                 Assert.True(PumpUntil(() => popup.IsDisposed, 5000));
 
+                // a burst, each message taking the place of the one before, while the loop runs
+                for (int i = 0; i < 50; i++)
+                {
+                    handler.AddMessage("Sensor " + i, 60);
+                    Application.DoEvents();
+                }
                 handler.AddMessage("Disk full", 60);
-                Assert.True(PumpUntil(() => (popup = Application.OpenForms.OfType<PopupInfo>().FirstOrDefault()) != null));
+                Assert.True(PumpUntil(() => (popup = Application.OpenForms.OfType<PopupInfo>().LastOrDefault()) != null && popup.Controls[0].Text == "Disk full"));
                 popup.Close();
                 Assert.False(popup.Enabled);
                 Assert.True(PumpUntil(() => !Application.OpenForms.OfType<PopupInfo>().Any()));
+                Assert.True(PumpUntil(() => Field<ArrayList>(handler, "deadBoxes").Count == 0, 2000));
+                Assert.True(Field<Thread>(handler, "messageThread").IsAlive);
             }
         }
     }

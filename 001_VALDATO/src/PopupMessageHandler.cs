@@ -27,8 +27,8 @@ namespace VALDATO
 	public class PopupMessageHandler : System.ComponentModel.Component
 	{
 		/// <summary>
-		/// Filled on the message loop thread and never cleared, so every dead box stays referenced
-		/// for the component's lifetime.
+		/// Filled by the message loop and by AddMessage on the UI thread, so it is locked like boxes;
+		/// the loop clears it once the dead boxes have left activeBoxes.
 		/// </summary>
 		private System.Collections.ArrayList deadBoxes = new ArrayList(); //stores references to the boxes that are to be disposed.
 		/// <summary>
@@ -237,9 +237,9 @@ namespace VALDATO
 			PopupInfo popup = new PopupInfo(text,pd, receiver, arg);
 			popup.DisplayPeriod = ttl;
 
-            // The title becomes "Info " plus the time, ignoring WindowTitle when TimeInTitle is
-            // true.
-            if (showTimeInTitle) popup.Text = "Info " + DateTime.Now.ToLongTimeString();
+            // The title is WindowTitle, followed by the time when TimeInTitle is true.
+            if (showTimeInTitle) popup.Text = title + " " + DateTime.Now.ToLongTimeString();
+            else popup.Text = title;
 			
 			// Seconds become loop ticks, e.g. ttl 5 with a 10 ms tick gives 5000 / 10 = 500 ticks.
 			int frames = (int)((ttl*1000)/ timerInterval );
@@ -314,16 +314,23 @@ namespace VALDATO
 								bc.box.BeginInvoke(new CallMethod0(bc.box.DisposeHandler));
 							}
 						}
-						deadBoxes.Add(bc);
+						lock(this)
+						{
+							deadBoxes.Add(bc);
+						}
 					}
 				}
 				//remove the dead boxes from the queue and do not resposition the boxes.
 				//they should naturally disappear when the disposing frame is displayed.
-				foreach(boxContainer bc in deadBoxes)
+				lock(this)
 				{
-					// Done in a second pass, because removing from activeBoxes inside the
-					// enumerating foreach would throw.
-					activeBoxes.Remove(bc);
+					foreach(boxContainer bc in deadBoxes)
+					{
+						// Done in a second pass, because removing from activeBoxes inside the
+						// enumerating foreach would throw.
+						activeBoxes.Remove(bc);
+					}
+					deadBoxes.Clear();
 				}
 				
 					
@@ -350,10 +357,14 @@ namespace VALDATO
 					}
 					Thread.Sleep(timerInterval);
                     // The event is reset only when nothing is showing and nothing is queued, so a
-                    // pending box keeps the loop running.
+                    // pending box keeps the loop running; the lock keeps AddMessage from queuing a
+                    // box between the check and the reset.
                     if (activeBoxes.Count == 0)
                     {
-                        if (boxes.Count == 0) hasPopups.Reset();
+                        lock(this)
+                        {
+                            if (boxes.Count == 0) hasPopups.Reset();
+                        }
                     }
 			}
 		}
@@ -369,7 +380,10 @@ namespace VALDATO
 				}
 			}
 
-			deadBoxes.Add(bc);
+			lock(this)
+			{
+				deadBoxes.Add(bc);
+			}
 		}
 		
 		protected int setBoxPosition(boxContainer bc, int top)
