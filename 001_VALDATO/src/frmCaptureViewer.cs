@@ -133,6 +133,10 @@ namespace VALDATO
 				{
 					components.Dispose();
 				}
+				bmpCapture.Dispose();
+				bmpSave.Dispose();
+				bmpPrint.Dispose();
+				printFont.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -582,7 +586,9 @@ namespace VALDATO
 				// than three quarters of the image width, in integer pixels; 720 wide gives 540.
 				// If nothing fits, the loop ends with the 9-point font.
 				for (i = (int)font.Size;i >= 9; i = i - 1) {
+					Font fontOld = font;
 					font = new Font(font.FontFamily, (float)i);
+					fontOld.Dispose();
 					RecTimeStringSize = g.MeasureString(strRecordTime, font);
 					ChTitleStringSize = g.MeasureString(strChTitle, font);
 					if (RecTimeStringSize.Width < newBitmap.Width / 4 * 3 && ChTitleStringSize.Width < newBitmap.Width / 4 * 3) {
@@ -592,6 +598,7 @@ namespace VALDATO
 				// Alpha 125 of 255 keeps the picture visible through the red fill, and the white
 				// outline keeps the text readable on light frames.
 				SolidBrush brush = new SolidBrush(Color.FromArgb(125, Color.Red));
+				Pen pen = new Pen(Color.White);
 
 				if ( DisplayRecordTime ) {
 					PointF originRecord = new PointF(5, 2);
@@ -603,7 +610,8 @@ namespace VALDATO
 						originRecord,
 						format);
 					g.FillPath(brush, pathRecord);
-					g.DrawPath(new Pen(Color.White), pathRecord);
+					g.DrawPath(pen, pathRecord);
+					pathRecord.Dispose();
 				}
 
 				if ( DisplayChannelTitle ) {
@@ -619,8 +627,14 @@ namespace VALDATO
 						originChTitle,
 						format);
 					g.FillPath(brush, pathChTitle);
-					g.DrawPath(new Pen(Color.White), pathChTitle);
+					g.DrawPath(pen, pathChTitle);
+					pathChTitle.Dispose();
 				}
+				pen.Dispose();
+				brush.Dispose();
+				font.Dispose();
+				format.Dispose();
+				g.Dispose();
 			}
 			return newBitmap;
 		}
@@ -645,8 +659,10 @@ namespace VALDATO
 			// Items read like "720 x 480". Splitting at 'x' leaves spaces around the numbers,
 			// which the conversion accepts. Each side must fit in 0 to 65535.
 			imageSize = new Size(Convert.ToUInt16(wh[0]), Convert.ToUInt16(wh[1]));
+			Bitmap bmpOld = bmpSave;
 			bmpSave = ModifyBitmap(bmpCapture, imageSize, chkMarkRecTime.Checked, chkMarkChTitle.Checked, strImageRecordTime, strImageChannelTitle, true);
 			picCapture.Image = bmpSave;
+			bmpOld.Dispose();
 		}
 
 		private void butSave_Click(object sender, System.EventArgs e)
@@ -656,10 +672,12 @@ namespace VALDATO
 			fileDlg.Filter = "JPEG (*.jpg)|*.jpg;";
 			if (fileDlg.ShowDialog() == DialogResult.OK) {
 				this.Cursor = Cursors.WaitCursor;
+				FileStream reader = null;
+				FileStream writer = null;
 				try {
 					bmpSave.Save(fileDlg.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
 
-					FileStream reader = File.OpenRead(fileDlg.FileName);
+					reader = File.OpenRead(fileDlg.FileName);
 					byte[] tmpFileSize = new byte[4];
 					byte[] tmpWidth = new byte[2];
 					byte[] tmpHeight = new byte[2];
@@ -725,10 +743,12 @@ namespace VALDATO
 
 					// finalData is 64 bytes longer than the file just saved, so writing it from
 					// the start replaces every old byte.
-					FileStream writer = File.OpenWrite(fileDlg.FileName);
+					writer = File.OpenWrite(fileDlg.FileName);
 					writer.Write(finalData, 0, finalData.Length);
 					writer.Close();
 				} catch(Exception ex) {
+					if (reader != null) reader.Close();
+					if (writer != null) writer.Close();
 					MessageBox.Show(this, "Save File Error : " + ex.Message + ":" + ex.StackTrace, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					this.Cursor = Cursors.Default;
 					return;
@@ -833,7 +853,9 @@ namespace VALDATO
 				string tmp = cboFrameSize.Text;
 				wh = tmp.Split('x');
 				imageSize = new Size(Convert.ToUInt16(wh[0]), Convert.ToUInt16(wh[1]));
+				Bitmap bmpOld = bmpPrint;
 				bmpPrint = ModifyBitmap(bmpCapture, imageSize, chkMarkRecTime2.Checked, chkMarkChTitle2.Checked, strImageRecordTime, strImageChannelTitle, true);
+				bmpOld.Dispose();
                 //인쇄미리보기
 				printPreview.Document = printDoc;
 			}
