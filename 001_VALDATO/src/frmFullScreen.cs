@@ -143,6 +143,11 @@ namespace VALDATO
                 {
                     components.Dispose();
                 }
+                // The brand image from frmFullScreen_Load holds its file until it is freed.
+                if (this.dm2.ChannelBrandImage != null)
+                {
+                    this.dm2.ChannelBrandImage.Dispose();
+                }
             }
             base.Dispose(disposing);
         }
@@ -901,7 +906,8 @@ namespace VALDATO
 
             if (System.IO.File.Exists(strBrandFolder + "ChannelBrand.jpg"))
             {
-                // Image.FromFile keeps the file open for as long as the image is alive.
+                // Image.FromFile keeps the file open for as long as the image is alive; Dispose
+                // frees it.
                 Image img = Image.FromFile(strBrandFolder + "ChannelBrand.jpg");
                 this.dm2.ChannelBrandImage = img;
             }
