@@ -143,7 +143,7 @@ namespace VALDATO
                 {
                     components.Dispose();
                 }
-                // The brand image from frmFullScreen_Load holds its file until it is freed.
+                // The brand image that frmFullScreen_Load reads is freed with the form.
                 if (this.dm2.ChannelBrandImage != null)
                 {
                     this.dm2.ChannelBrandImage.Dispose();
@@ -906,9 +906,8 @@ namespace VALDATO
 
             if (System.IO.File.Exists(strBrandFolder + "ChannelBrand.jpg"))
             {
-                // Image.FromFile keeps the file open for as long as the image is alive; Dispose
-                // frees it.
-                Image img = Image.FromFile(strBrandFolder + "ChannelBrand.jpg");
+                // Read through File, which MONO_IOMAP maps; the image is freed in Dispose.
+                Image img = Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(strBrandFolder + "ChannelBrand.jpg")));
                 this.dm2.ChannelBrandImage = img;
             }
         }
