@@ -194,6 +194,7 @@ namespace Tests
                 mute.StartWork(StandIn.Host, ((IPEndPoint)silent.LocalEndpoint).Port, null, "");
                 frmTISetting closed = new frmTISetting(mute);
                 closed.Show();
+                Assert.True(PumpUntil(() => silent.Pending()));
                 using (TcpClient held = silent.AcceptTcpClient())
                 {
                     closed.Close();
