@@ -65,6 +65,32 @@ namespace Tests
             return "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
         }
 
+        /// <summary>An HTTP server on a free port of 127.0.0.1 that answers each request through reply.</summary>
+        internal static HttpListener Listen(Action<HttpListenerContext> reply, out int port)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext c = listener.GetContext();
+                        reply(c);
+                        c.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
         private static Action<Socket> Ok(byte[] body)
         {
             return s =>
@@ -173,28 +199,13 @@ namespace Tests
         [Fact]
         public void NetRequestWaitsForItsOwnReply()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            new Thread(() =>
+            int port;
+            HttpListener listener = Listen(c =>
             {
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext c = listener.GetContext();
-                        byte[] body = System.Text.Encoding.ASCII.GetBytes("OK getmachinecode=2234");
-                        c.Response.ContentType = "text/html; charset=utf-8";
-                        c.Response.OutputStream.Write(body, 0, body.Length);
-                        c.Response.Close();
-                    }
-                }
-                catch (Exception) { }
-            }) { IsBackground = true }.Start();
+                byte[] body = System.Text.Encoding.ASCII.GetBytes("OK getmachinecode=2234");
+                c.Response.ContentType = "text/html; charset=utf-8";
+                c.Response.OutputStream.Write(body, 0, body.Length);
+            }, out port);
 
             DVRNetRequest req = new DVRNetRequest("127.0.0.1", port, null);
             req.Timeout = 3000;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Drawing;
 using System.Globalization;
 using System.Threading;
@@ -193,27 +192,9 @@ namespace Tests
         [Fact]
         public void ReceiverAsksForLiveTimeSearchAndPlaybackGops()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
             BlockingCollection<string> urls = new BlockingCollection<string>();
-            new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext c = listener.GetContext();
-                        urls.Add(c.Request.RawUrl);
-                        c.Response.Close();
-                    }
-                }
-                catch (Exception) { }
-            }) { IsBackground = true }.Start();
+            int port;
+            HttpListener listener = LibraryRulesTests.Listen(c => urls.Add(c.Request.RawUrl), out port);
 
             DVRVideoReceiver receiver = new DVRVideoReceiver("127.0.0.1", port, null, true);
             receiver.SetNetID("7");
