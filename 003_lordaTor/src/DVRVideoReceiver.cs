@@ -794,7 +794,7 @@ namespace lordaTor
                 }
 
                 TuneShowFrame();
-                FixShowFramePerSecond( (int)header.frameCount );
+                FixShowFramePerSecond( header.frameCount );
 
                 // 取出此 GOP 最大會顯示幾個 Frame
                 bool[] usedFlag = null;
@@ -837,7 +837,7 @@ namespace lordaTor
                     usedFlag = new bool[header.frameCount];
                 } else
                 {
-                    usedFlag = Melralin.BlackBox.Util.GetFixFrameRateFlags((int)header.frameCount, fpsRate, true);
+                    usedFlag = Melralin.BlackBox.Util.GetFixFrameRateFlags(header.frameCount, fpsRate, true);
                 }
 
                 
@@ -1059,13 +1059,13 @@ namespace lordaTor
             if(mIsNeedDivideImage)
             {
                 viewerPosVector = (IList)channelMapViewerPos[chID.ToString()];
-                tempW = GetVideoBlockWidth((int)header.imageWidth, 2);
-                tempH = GetVideoBlockHeight((int)header.imageHeight, 2);
+                tempW = GetVideoBlockWidth(header.imageWidth, 2);
+                tempH = GetVideoBlockHeight(header.imageHeight, 2);
             } else
             {
                 viewerPosVector = (IList)channelMapViewerPos["0"];
-                tempW = (int)header.imageWidth;
-                tempH = (int)header.imageHeight;
+                tempW = header.imageWidth;
+                tempH = header.imageHeight;
             }
 
             if(viewerPosVector!=null)
@@ -1075,10 +1075,10 @@ namespace lordaTor
                 byte[] newVideoBuf;
                 if( mIsNeedDivideImage )
                 {
-                    newVideoBuf = ExtractBitmap(videoBuf, tempW, tempH, (int)header.imageWidth, (int)header.imageHeight, chID, 2);
+                    newVideoBuf = ExtractBitmap(videoBuf, tempW, tempH, header.imageWidth, header.imageHeight, chID, 2);
                 } else
                 {
-                    newVideoBuf = ExtractBitmap(videoBuf, tempW, tempH, (int)header.imageWidth, (int)header.imageHeight, chID, 1);
+                    newVideoBuf = ExtractBitmap(videoBuf, tempW, tempH, header.imageWidth, header.imageHeight, chID, 1);
                 }
 
                 if(newVideoBuf==null)
