@@ -387,8 +387,6 @@ namespace lordaTor
 
         private IHttpResult GetGOPData( IHttpWrapper httpWrapper )
         {
-            IHttpResult httpResult = null;
-
             string url = "";
             if( this.myVideoMode == VideoMode.playback )
             {
@@ -437,8 +435,7 @@ namespace lordaTor
                 url += "net_id=" + netID;
             }
 
-            httpResult = httpWrapper.Connect(hostUrl+ "dms" + url, webProxy, MAX_TIME_WAIT_RECEIVE_GOP);
-            return httpResult;
+            return httpWrapper.Connect(hostUrl+ "dms" + url, webProxy, MAX_TIME_WAIT_RECEIVE_GOP);
         }
 
         private bool ParseMachineStatus(string data)

@@ -166,8 +166,7 @@ namespace lordaTor
                 }
               }
               cpTmp[j]='\n';
-              string str = new string( cpTmp, 0, j);
-              strTmp = str;
+              strTmp = new string( cpTmp, 0, j);
             }
           }
           // The result is the ID and the text joined by a space, or just a space when no text is

@@ -96,9 +96,7 @@ namespace lordaTor
     /// </summary>
     public int Decode(IntPtr istream , IntPtr ostream, int in_size)
     {
-      int returnSize = 0;
-      returnSize = DecodeMpeg4(id, istream, ostream, in_size, true);
-      return returnSize;
+      return DecodeMpeg4(id, istream, ostream, in_size, true);
     }
 
     /// <summary>

@@ -41,8 +41,7 @@ namespace lordaTor.AudioPlayer
         {
             if( wavePlayer != null)
             {
-                TellalixWaveWapper Wapper = new TellalixWaveWapper(audioBuffer, format);
-                wavePlayer.PlayWave(Wapper); 
+                wavePlayer.PlayWave(new TellalixWaveWapper(audioBuffer, format));
             }
             else
             {
