@@ -44,7 +44,7 @@ namespace Example
 			if (DVRUtil.IsSupportMpeg4(machineCode))
 				dm.VideoReceiver = new DVRVideoReceiver(host, port, null, DVRUtil.IsNeedDivideImage(machineCode));
 			dm.SupportMultiPlay = machineCode != "1240";
-			dm.AllowDispTextInsertion = machineCode == "1340";
+			dm.AllowDispTextInsertion = machineCode == DVRUtil.MC_3024;
 			for (int i = 1; i <= channels && i <= dm.Channels.Count; i++)
 			{
 				dm.Channels[i].Uri = new Uri("http://" + host + ":" + port + (dm.SupportMultiPlay ? "/image.jpg?ch=" + i : "/sequence.jpg"));

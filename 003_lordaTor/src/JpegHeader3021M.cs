@@ -13,7 +13,7 @@ namespace lordaTor
 		/// </summary>
 		public JpegHeader3021M()
 		{
-			myMachineCode = 1347;
+			myMachineCode = DVRUtil.iMC_3021M;
 		}
 	}//public class JpegHeader3021M : JpegHeader3024M
 }

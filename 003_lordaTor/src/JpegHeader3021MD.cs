@@ -13,7 +13,7 @@ namespace lordaTor
     /// </summary>
     public JpegHeader3021MD()
     {
-      myMachineCode = 1348;
+      myMachineCode = DVRUtil.iMC_3021MD;
     }
   }//public class JpegHeader3021MD : JpegHeader3024M
 }

@@ -14,7 +14,7 @@ namespace lordaTor
     /// <summary>
     /// The subclasses replace this in their constructors.
     /// </summary>
-    protected int myMachineCode = 0x0541;
+    protected int myMachineCode = DVRUtil.iMC_3024M;
 
     /// <summary>
     /// The frame being read: DVRVideoReceiver's bitmap with its GOP header and the states it read.

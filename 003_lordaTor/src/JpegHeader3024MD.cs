@@ -13,7 +13,7 @@ namespace lordaTor
     {
 
       // Only the machine code differs from the parent class.
-      myMachineCode = 1346;
+      myMachineCode = DVRUtil.iMC_3024MD;
     }
 
     
