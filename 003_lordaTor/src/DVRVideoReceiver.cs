@@ -794,7 +794,7 @@ namespace lordaTor
                 FixShowFramePerSecond( header.frameCount );
 
                 // 取出此 GOP 最大會顯示幾個 Frame
-                bool[] usedFlag = null;
+                bool[] skipFlag = null;
 
                 // frame = 8, zoom = 6
                 // [0] = ok
@@ -831,10 +831,10 @@ namespace lordaTor
                 // [7]=nok
                 if( fpsRate >= header.frameCount )
                 {
-                    usedFlag = new bool[header.frameCount];
+                    skipFlag = new bool[header.frameCount];
                 } else
                 {
-                    usedFlag = Melralin.BlackBox.Util.GetFixFrameRateFlags(header.frameCount, fpsRate, true);
+                    skipFlag = Melralin.BlackBox.Util.GetFixFrameRateFlags(header.frameCount, fpsRate, true);
                 }
 
                 
@@ -912,7 +912,7 @@ namespace lordaTor
                         return;
                     }
 
-                    bool isGetJump = !usedFlag[i-1];
+                    bool isShowFrame = !skipFlag[i-1];
                     
                     // 取出每個 Frame 大小
                     frameSize = header.frameOffset[i + 1] - header.frameOffset[i];
@@ -923,12 +923,12 @@ namespace lordaTor
                     }
 
                     // Receive Image
-                    int resultSize = decoder.Decode(sourceImgBuf, actualImgBuf, frameSize, header.frameOffset[i], isGetJump);
+                    int resultSize = decoder.Decode(sourceImgBuf, actualImgBuf, frameSize, header.frameOffset[i], isShowFrame);
 
                     // 如果此 Frame 有資料
                     if(resultSize > 0)
                     {
-                        if(isGetJump)
+                        if(isShowFrame)
                         {
                             if(bIsBackuping)
                             {
@@ -937,9 +937,9 @@ namespace lordaTor
                             {
                                 if(mIsNeedDivideImage)
                                 {
-                                for( int a = 0; a < 4; a++ )
+                                for( int chID = 0; chID < 4; chID++ )
                                 {
-                                    CreateImageSourceAndPutInQueue(a, actualImgBuf, header, videoStatus, isDVRRecording);
+                                    CreateImageSourceAndPutInQueue(chID, actualImgBuf, header, videoStatus, isDVRRecording);
                                 }
                                 } else
                                 {
@@ -1364,7 +1364,7 @@ namespace lordaTor
 
 
                     bool isLessThanOneGop = true;
-                    int playRate = GetHalfShowFramePerSecond();
+                    int halfShowFramePerSecond = GetHalfShowFramePerSecond();
                     while(isRunFlag)
                     {
                         result = null;
@@ -1384,7 +1384,7 @@ namespace lordaTor
 
                         // 避免時間差在太遠的地方
                         if( this.VideoMode == VideoMode.live && 
-                            queue.Count > playRate && lastGetTime - result.videoStatus.videoCreateTime > VideoExpireTime)
+                            queue.Count > halfShowFramePerSecond && lastGetTime - result.videoStatus.videoCreateTime > VideoExpireTime)
                         {
                             isLessThanOneGop = false;
                             IncreaseFrameIntervalEC();

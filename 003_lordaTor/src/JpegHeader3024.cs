@@ -137,9 +137,9 @@ namespace lordaTor
         if( buffer[i+4] == 'J' && buffer[i+5] == 'H' )
         {
           i += 8;
-          char[] cpTmp = new char[100];
+          char[] cpText = new char[100];
           string strID = "";
-          string strTmp = "";
+          string strText = "";
           // A type byte of 1 or 17 marks text. The ID is taken from 2 bytes further on, and the
           // text starts 8 bytes further on.
           if( (i + 8) < buffer.Length && (buffer[i]==1 || buffer[i]==17) )
@@ -157,21 +157,21 @@ namespace lordaTor
                   break;
                 if(buffer[i]!=0x80)
                 {
-                  cpTmp[j++] = (char)buffer[i++];
+                  cpText[j++] = (char)buffer[i++];
                 }
                 else
                 {
-                  cpTmp[j++] = '€';
+                  cpText[j++] = '€';
                   i++;
                 }
               }
-              cpTmp[j]='\n';
-              strTmp = new string( cpTmp, 0, j);
+              cpText[j]='\n';
+              strText = new string( cpText, 0, j);
             }
           }
           // The result is the ID and the text joined by a space, or just a space when no text is
           // found.
-          m_TextInsertion = strID + " " + strTmp;
+          m_TextInsertion = strID + " " + strText;
           break;
         }
       }

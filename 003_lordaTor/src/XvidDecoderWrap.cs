@@ -60,13 +60,13 @@ namespace lordaTor
         return 0;
       // Both buffers are pinned so the garbage collector cannot move them while native code holds
       // their addresses.
-      GCHandle gc1 = GCHandle.Alloc(istream, GCHandleType.Pinned);
-      IntPtr istreamPtr = gc1.AddrOfPinnedObject();
+      GCHandle istreamHandle = GCHandle.Alloc(istream, GCHandleType.Pinned);
+      IntPtr istreamPtr = istreamHandle.AddrOfPinnedObject();
       // The offset is added in bytes, so decoding starts partway into the input array.
       istreamPtr = new IntPtr(istreamPtr.ToInt64() + offset);
 
-      GCHandle gc2 = GCHandle.Alloc(ostream, GCHandleType.Pinned);
-      IntPtr ostreamPtr = gc2.AddrOfPinnedObject();
+      GCHandle ostreamHandle = GCHandle.Alloc(ostream, GCHandleType.Pinned);
+      IntPtr ostreamPtr = ostreamHandle.AddrOfPinnedObject();
       int returnSize = 0;
       try
       {
@@ -82,8 +82,8 @@ namespace lordaTor
       // times 4.
       if( isForceCopy && returnSize > 0 )
         Marshal.Copy(ostreamPtr, ostream, 0, ostream.Length);
-      gc1.Free();
-      gc2.Free();
+      istreamHandle.Free();
+      ostreamHandle.Free();
 
       return returnSize;
     }
