@@ -251,9 +251,9 @@ namespace lordaTor
 			this.RequestComplete -= handler;
 		}
 
-		public bool IsChange(string host,int port,WebProxy wp)
+		public bool IsSame(string host,int port,WebProxy wp)
 		{
-			// Despite the name, true means host, port and proxy are all unchanged; the proxy is
+			// True means host, port and proxy are all unchanged; the proxy is
 			// compared by reference, and a null hostname throws.
 			return ((m_hostname.Equals(host)) && (m_port == port)) && (this.m_WebProxy == wp);
 		}
