@@ -953,7 +953,7 @@ namespace lordaTor
 									#region Fetch & convert to image
 
 									short sOldPlayRate = this.MonitorPlayRate;
-									short sNewPlayRate = (short)jHeader.PlayRate;
+									short sNewPlayRate = jHeader.PlayRate;
 
 									if (sNewPlayRate != sOldPlayRate)
 									{									
@@ -1226,7 +1226,7 @@ namespace lordaTor
 											if (imgDatas[j].currentPlayRate != 0)
 											{
 												short sOldPlayRate = this.MonitorPlayRate;
-												short sNewPlayRate = (short)imgDatas[j].currentPlayRate;
+												short sNewPlayRate = imgDatas[j].currentPlayRate;
 
 												if (sNewPlayRate != sOldPlayRate)
 												{									
@@ -1371,7 +1371,7 @@ namespace lordaTor
 									if (imgDatas[j].currentPlayRate != 0)
 									{
 										short sOldPlayRate = this.MonitorPlayRate;
-										short sNewPlayRate = (short)imgDatas[j].currentPlayRate;
+										short sNewPlayRate = imgDatas[j].currentPlayRate;
 
 										if (sNewPlayRate != sOldPlayRate)
 										{									
@@ -1484,7 +1484,7 @@ namespace lordaTor
 									if (imgDatas[j].currentPlayRate != 0)
 									{
 										short sOldPlayRate = this.MonitorPlayRate;
-										short sNewPlayRate = (short)imgDatas[j].currentPlayRate;
+										short sNewPlayRate = imgDatas[j].currentPlayRate;
 
 										if (sNewPlayRate != sOldPlayRate)
 										{									
@@ -4275,7 +4275,7 @@ namespace lordaTor
 						#region Events Further Processing 
 						// Events Further Processing
 						short sOldPlayRate = this.GetParent().MonitorPlayRate;
-						short sNewPlayRate = (short)jHeader.PlayRate;
+						short sNewPlayRate = jHeader.PlayRate;
 						if (sNewPlayRate != sOldPlayRate)
 						{								
 							this.GetParent().OnPlayRateChanged(this, sOldPlayRate, sNewPlayRate , dwNewWorkState);		
@@ -4429,7 +4429,7 @@ namespace lordaTor
 						SolidBrush cSB 
 							= new SolidBrush(GetParent().DisplayCHColor);
 						PointF PrintStartPosition = 
-							new PointF(5 ,ctrl.Height - sz.Height + (float)sz.Height/4);
+							new PointF(5 ,ctrl.Height - sz.Height + sz.Height/4);
 						GraphicsPath myPath = new GraphicsPath();										
 						myPath.AddString(sDispChannelStr, myFont.FontFamily,(int)myFont.Style, 
 							myFont.Size, PrintStartPosition , strFormat);										
