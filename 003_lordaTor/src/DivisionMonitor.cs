@@ -835,8 +835,7 @@ namespace lordaTor
 									
 									if (MCODE_3024 == TargetMachineCode || MCODE_3021t == TargetMachineCode)										
 									{
-										byte[] temp = inPut.ToArray();
-										dwNewVlossWorkState = temp[40];												
+										dwNewVlossWorkState = inPut.ToArray()[40];												
 										if (dwNewVlossWorkState != bOldVlossWorkState)
 										{
 											this.OnWorkStateVlossChanged(myCh, bOldVlossWorkState,dwNewVlossWorkState);			
@@ -2240,9 +2239,7 @@ namespace lordaTor
 		}
 		private int GetChannelsCountOfMode(DivisionMode dvsType)
 		{			
-			int iChannels = 0;
-			iChannels = (int)dvsType;
-			return iChannels;
+			return (int)dvsType;
 		}
 
 		#endregion
@@ -4166,8 +4163,7 @@ namespace lordaTor
 						
 						if (MCODE_3024 == machineCode || MCODE_3021t == machineCode)										
 						{
-							byte[] temp = inPut.ToArray();
-							dwNewVlossWorkState = temp[40];												
+							dwNewVlossWorkState = inPut.ToArray()[40];												
 							if (dwNewVlossWorkState != bOldVlossWorkState)
 							{								
 								this.GetParent().OnWorkStateVlossChanged(this, bOldVlossWorkState,dwNewVlossWorkState);			
@@ -4366,9 +4362,8 @@ namespace lordaTor
 			/// <returns></returns>
 			private bool HasTextInsertion(string machineCode)
 			{
-				bool result = (MCODE_3024 == machineCode ||
+				return (MCODE_3024 == machineCode ||
 					MCODE_3021t == machineCode);
-				return result;
 			}
 			private void ReDrawPicScreen(string machineCode)
 			{
@@ -4436,8 +4431,7 @@ namespace lordaTor
 						myGraphics.FillPath(cSB, myPath);						
 						myGraphics.DrawPath(new Pen(GetParent().DisplayCHBorderColor),myPath);						
 					}
-					bool bDispianTime = GetParent().DisplayRecordTime;
-					if (bDispianTime &&
+					if (GetParent().DisplayRecordTime &&
 						this.ImageRecordTime != "")
 					{
 						Font myFont = GetParent().PrintDateFont;
