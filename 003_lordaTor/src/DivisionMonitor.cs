@@ -734,7 +734,7 @@ namespace lordaTor
 									byte dwOldTextInsIndexWorkState = MonitorTextInsIndex;
 									byte dwNewVlossWorkState = 0;
 									byte dwNewTextInsIndexState = jHeader.TextInsertionExceptionIndex;
-									byte dwTimeInsException = jHeader.TextInsertionException;
+									byte dwTextInsException = jHeader.TextInsertionException;
 
 									#region WorkState Property Setting
 									if (jHeader.Paused)										
@@ -843,7 +843,7 @@ namespace lordaTor
 
 										if (dwNewTextInsIndexState != dwOldTextInsIndexWorkState)
 										{
-											this.OnWorkStateTextInsIndexChanged(myCh, dwOldTextInsIndexWorkState,dwNewTextInsIndexState,dwTimeInsException);																						
+											this.OnWorkStateTextInsIndexChanged(myCh, dwOldTextInsIndexWorkState,dwNewTextInsIndexState,dwTextInsException);																						
 											//驅動文字強制在各channel 執行
 											this.setAllChannelsTextExecption(true);
 										}
@@ -4053,7 +4053,7 @@ namespace lordaTor
 						byte dwOldTextInsIndexWorkState = this.GetParent().MonitorTextInsIndex;
 						byte dwNewVlossWorkState = 0;
 						byte dwNewTextInsIndexState = 0;
-						byte dwTimeInsException = jHeader.TextInsertionException;
+						byte dwTextInsException = jHeader.TextInsertionException;
 												
 						#region WorkState Property Setting
 						dwNewTextInsIndexState = jHeader.TextInsertionExceptionIndex;
@@ -4142,7 +4142,7 @@ namespace lordaTor
 						{
 							if (dwNewTextInsIndexState != dwOldTextInsIndexWorkState)
 							{
-								this.GetParent().OnWorkStateTextInsIndexChanged(this, dwOldTextInsIndexWorkState,dwNewTextInsIndexState,dwTimeInsException);			
+								this.GetParent().OnWorkStateTextInsIndexChanged(this, dwOldTextInsIndexWorkState,dwNewTextInsIndexState,dwTextInsException);			
 							}
 						}
 
