@@ -1952,19 +1952,19 @@ namespace lordaTor
 				picScreenControl.AllowDrop = true;
 				picScreenControl.Tag = i;
 				//Add Text Label
-				ChannelLabel Text = new ChannelLabel();
-				Text.Text = "";
-				Text.BackColor = System.Drawing.Color.Transparent;
-				Text.Location = rcBorderControlbounds.Location;
-				Text.Size = rcBorderControlbounds.Size;
-				Text.TextAlign = ContentAlignment.TopLeft;
-				Text.AllowDrop = true;
-				Text.Dock = DockStyle.Fill;
-				Text.MouseEnter +=new EventHandler(picScreen_MouseEnter);
-				Text.MouseLeave +=new EventHandler(picScreen_MouseLeave);
-				Text.DragOver +=new DragEventHandler(picScreen_DragOver);
-				Text.DragDrop +=new DragEventHandler(picScreen_DragDrop);								
-				Text.Tag = i;
+				ChannelLabel lblTextControl = new ChannelLabel();
+				lblTextControl.Text = "";
+				lblTextControl.BackColor = System.Drawing.Color.Transparent;
+				lblTextControl.Location = rcBorderControlbounds.Location;
+				lblTextControl.Size = rcBorderControlbounds.Size;
+				lblTextControl.TextAlign = ContentAlignment.TopLeft;
+				lblTextControl.AllowDrop = true;
+				lblTextControl.Dock = DockStyle.Fill;
+				lblTextControl.MouseEnter +=new EventHandler(picScreen_MouseEnter);
+				lblTextControl.MouseLeave +=new EventHandler(picScreen_MouseLeave);
+				lblTextControl.DragOver +=new DragEventHandler(picScreen_DragOver);
+				lblTextControl.DragDrop +=new DragEventHandler(picScreen_DragDrop);								
+				lblTextControl.Tag = i;
 
 				pnlBorderControl.Name = "Border" + i.ToString();
 				pnlBorderControl.BackColor = mChannelBorderColor;
@@ -1972,12 +1972,12 @@ namespace lordaTor
 				pnlBorderControl.Size = rcScreenControlbounds.Size;
 				pnlBorderControl.Tag = i;
 				pnlBorderControl.Controls.Add(picScreenControl);								
-				picScreenControl.Controls.Add(Text);
+				picScreenControl.Controls.Add(lblTextControl);
 				this.Controls.Add(pnlBorderControl);
 				Channel chInstance = new Channel();
 				chInstance.BorderControl = pnlBorderControl;
 				chInstance.ScreenControl = picScreenControl;
-				chInstance.TextControl = Text;
+				chInstance.TextControl = lblTextControl;
 				chInstance.ChannelNO = i;
 				chInstance.SetParent(this);
 				chInstance.BrandImage = mChannelBrandImage;
