@@ -3206,8 +3206,8 @@ namespace lordaTor
 			private int miTimeOut=10000;
 			private ChannelStatus chState;
 			private string msImageRecordTime = "";
-			private bool msImageAlarmEnable = false;
-			private bool msImageMotionEnable = false;
+			private bool mbImageAlarmEnable = false;
+			private bool mbImageMotionEnable = false;
 			private Uri mUri;
 			private DivisionMonitor mParentMonitor;
 			private Image mBrandImage;
@@ -3375,22 +3375,22 @@ namespace lordaTor
 			{
 				get
 				{
-					return this.msImageAlarmEnable;
+					return this.mbImageAlarmEnable;
 				}
 				set
 				{
-					this.msImageAlarmEnable = value;
+					this.mbImageAlarmEnable = value;
 				}
 			}
 			public bool ImageMotionEnable
 			{
 				get
 				{
-					return this.msImageMotionEnable;
+					return this.mbImageMotionEnable;
 				}
 				set
 				{
-					this.msImageMotionEnable = value;
+					this.mbImageMotionEnable = value;
 				}
 			}
 			public int TimeOut
