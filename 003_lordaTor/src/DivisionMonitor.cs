@@ -4481,19 +4481,19 @@ namespace lordaTor
 			{
 				lock (syncDrawObj)
 				{
-					PictureBox m;
+					PictureBox pic;
 					try
 					{
-						m = sender as PictureBox;
-						if (m == null)
+						pic = sender as PictureBox;
+						if (pic == null)
 						{						
 							return;
 						}
 
 						Graphics myGraphics = e.Graphics;
 						if (cacheLastNativeImage != null)
-							myGraphics.DrawImage(cacheLastNativeImage, 0 , 0 , m.Width , m.Height);
-						ReDrawControl(m,myGraphics, GetParent().TargetMachineCode);
+							myGraphics.DrawImage(cacheLastNativeImage, 0 , 0 , pic.Width , pic.Height);
+						ReDrawControl(pic,myGraphics, GetParent().TargetMachineCode);
 
 					}
 					catch (System.Exception excp)
@@ -4668,11 +4668,11 @@ namespace lordaTor
 			}
 			private int ReGetSplitLength(int refWidth)
 			{
-				int tmpVal = 60;
-				int outputVal = tmpVal;
+				int maxLength = 60;
+				int outputVal = maxLength;
 				Graphics myGraphic = this.CreateGraphics();			
 				string testStr = "AAAAAAAAAAAAAAAAAAAA";
-				for (int i = 20 ; i < tmpVal ; i ++)
+				for (int i = 20 ; i < maxLength ; i ++)
 				{
 					testStr = testStr + "A";
 					if (myGraphic.MeasureString(testStr,this.Font).Width >= refWidth)
