@@ -2159,10 +2159,10 @@ namespace lordaTor
 				temp.Add(DivisionMonitor.MCODE_3224, 5);
 				temp.Add(DivisionMonitor.MCODE_3024, 6);
 				temp.Add(DivisionMonitor.MCODE_3014, 7);
-				temp.Add("1345", 8);
-				temp.Add("1346", 9);
-				temp.Add("1347", 10);
-				temp.Add("1348", 11);
+				temp.Add(DVRUtil.MC_3024M, 8);
+				temp.Add(DVRUtil.MC_3024MD, 9);
+				temp.Add(DVRUtil.MC_3021M, 10);
+				temp.Add(DVRUtil.MC_3021MD, 11);
 				temp.Add(DivisionMonitor.MCODE_3021t, 12);
 				DivisionMonitor.htIJpeg = temp;
 			}
