@@ -114,11 +114,11 @@ namespace lordaTor
 			#endregion
 			#region 聲音初始化
 			SyncRoot = new object();
-			mImgChannelsSensorAlarmState = new bool[16];
+			mImgChannelsSensorAlarmState = new bool[DVRUtil.ViewerMaxChannel];
 			setAllChannelsAlarmSoundSensor(false);
-			mImgChannelsMotionAlarmState = new bool[16];
+			mImgChannelsMotionAlarmState = new bool[DVRUtil.ViewerMaxChannel];
 			setAllChannelsAlarmSoundMotion(false);
-			mImgChannelsTextExecption = new bool[16];
+			mImgChannelsTextExecption = new bool[DVRUtil.ViewerMaxChannel];
 			setAllChannelsTextExecption(false);
 			this.mAllowDispTextIns = false;
 
@@ -1542,11 +1542,11 @@ namespace lordaTor
 		}
 		public void AllRun()
 		{						
-			for (int i = 0;i<16;i++)
+			for (int i = 0;i<DVRUtil.ViewerMaxChannel;i++)
 			{
 				this.mImgChannelsSensorAlarmState[i] = false;
 			}
-			for (int j = 0;j<16;j++)
+			for (int j = 0;j<DVRUtil.ViewerMaxChannel;j++)
 			{
 				this.mImgChannelsMotionAlarmState[j] = false;
 			}
@@ -1563,11 +1563,11 @@ namespace lordaTor
 		}
 		public void AllRun(bool ExcludeStop,bool ExcludePause)
 		{						
-			for (int i = 0;i<16;i++)
+			for (int i = 0;i<DVRUtil.ViewerMaxChannel;i++)
 			{
 				this.mImgChannelsSensorAlarmState[i] = false;
 			}
-			for (int j = 0;j<16;j++)
+			for (int j = 0;j<DVRUtil.ViewerMaxChannel;j++)
 			{
 				this.mImgChannelsMotionAlarmState[j] = false;
 			}
@@ -1765,21 +1765,21 @@ namespace lordaTor
 		}
 		private void setAllChannelsAlarmSoundSensor(bool bSensor)
 		{
-			for (int i=0;i<16;i++)
+			for (int i=0;i<DVRUtil.ViewerMaxChannel;i++)
 			{
 				mImgChannelsSensorAlarmState[i] = bSensor;
 			}						
 		}
 		private void setAllChannelsAlarmSoundMotion(bool bMotion)
 		{
-			for (int i=0;i<16;i++)
+			for (int i=0;i<DVRUtil.ViewerMaxChannel;i++)
 			{
 				mImgChannelsMotionAlarmState[i] = bMotion;
 			}						
 		}
 		private void setAllChannelsTextExecption(bool bExecption)
 		{
-			for (int i=0;i<16;i++)
+			for (int i=0;i<DVRUtil.ViewerMaxChannel;i++)
 			{
 				mImgChannelsTextExecption[i] = bExecption;
 			}						
