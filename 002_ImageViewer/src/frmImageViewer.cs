@@ -757,8 +757,7 @@ namespace ImageViewer
                         ListViewItem[] theArray = new ListViewItem[lstImgViewer.SelectedItems.Count];
                         for( int i = 0; i <lstImgViewer.SelectedItems.Count; i++ )
                         {
-                            ListViewItem li=lstImgViewer.SelectedItems[i] as ListViewItem;
-                            theArray[i] = li;
+                            theArray[i] = lstImgViewer.SelectedItems[i];
                         }
 
                         for (int j = 0; j < theArray.Length; j++)
