@@ -754,15 +754,15 @@ namespace ImageViewer
                     {
                         // The selection is copied first because Remove changes SelectedItems while
                         // it is being walked.
-                        ListViewItem[] theArray = new ListViewItem[lstImgViewer.SelectedItems.Count];
+                        ListViewItem[] selection = new ListViewItem[lstImgViewer.SelectedItems.Count];
                         for( int i = 0; i <lstImgViewer.SelectedItems.Count; i++ )
                         {
-                            theArray[i] = lstImgViewer.SelectedItems[i];
+                            selection[i] = lstImgViewer.SelectedItems[i];
                         }
 
-                        for (int j = 0; j < theArray.Length; j++)
+                        for (int j = 0; j < selection.Length; j++)
                         {
-                            ListViewItem li = theArray[j];
+                            ListViewItem li = selection[j];
                             string filepath=li.SubItems[1].Text;
                             // If a delete throws, the files before it are already gone and removed
                             // from the list. The rest stay, and the catch shows the message.
