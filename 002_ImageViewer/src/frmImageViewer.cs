@@ -842,12 +842,12 @@ namespace ImageViewer
 				}
 
                 // The loading message gets a 1-based index and the total, e.g. "3" of "10".
-                string thumbName = string.Format(rsReader.LoadThumbnails, (i + 1).ToString(), fileBox.Items.Count.ToString());
+                string loadingMsg = string.Format(rsReader.LoadThumbnails, (i + 1).ToString(), fileBox.Items.Count.ToString());
 
                 // BeginInvoke only posts the update and does not wait. WaitForStop blocks the UI
                 // thread in Join, and a waiting Invoke here would block against it. Calls that are
                 // already posted run after the Join returns.
-                BeginInvoke( updateUI, new object[] { imgThumbnail , item , thumbName});
+                BeginInvoke( updateUI, new object[] { imgThumbnail , item , loadingMsg});
 
                 Thread.Sleep(5);
                 // A timeout of 0 only tests the event. The item for this file has already been
