@@ -1008,18 +1008,18 @@ namespace ImageViewer
             int x = w - 2, y = h - 2;
             if (image.Width <= x && image.Height <= y)
             {
-                int xx = image.Width, yy = image.Height;
-                g.DrawImage(image, (x - xx) / 2 + 1, (y - yy) / 2 + 1, xx, yy);
+                int width = image.Width, height = image.Height;
+                g.DrawImage(image, (x - width) / 2 + 1, (y - height) / 2 + 1, width, height);
             }
             else
             {
                 //宽度比
-                double xx = (double)x / (double)image.Width;
+                double widthRatio = (double)x / (double)image.Width;
                 //高度比
-                double yy = (double)y / (double)image.Height;
-                double zz = Math.Min(xx, yy);
-                int width = (int)(image.Width * zz);
-                int height = (int)(image.Height * zz);
+                double heightRatio = (double)y / (double)image.Height;
+                double scale = Math.Min(widthRatio, heightRatio);
+                int width = (int)(image.Width * scale);
+                int height = (int)(image.Height * scale);
                 g.DrawImage(image, (x - width) / 2 + 1, (y - height) / 2 + 1, width, height);
             }
 
