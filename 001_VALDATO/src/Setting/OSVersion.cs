@@ -1,5 +1,4 @@
-// Replacement for the viewer's Windows version helper, which this machine lacks. frmBackup
-// creates one and calls none of its members.
+// An empty class of the viewer: frmBackup creates one and calls none of its members.
 namespace VALDATO.Setting
 {
     public class OSVersion
