@@ -654,8 +654,7 @@ namespace VALDATO
 		private void ChangeOrgImageForSave() {
 			Size imageSize = new Size(0, 0);
 			string[] wh;
-			string tmp = cboSaveSize.Text;
-			wh = tmp.Split('x');
+			wh = cboSaveSize.Text.Split('x');
 			// Items read like "720 x 480". Splitting at 'x' leaves spaces around the numbers,
 			// which the conversion accepts. Each side must fit in 0 to 65535.
 			imageSize = new Size(Convert.ToUInt16(wh[0]), Convert.ToUInt16(wh[1]));
@@ -850,8 +849,7 @@ namespace VALDATO
 			if (printDoc.PrinterSettings.IsValid)	{
 				Size imageSize = new Size(0, 0);
 				string[] wh;
-				string tmp = cboFrameSize.Text;
-				wh = tmp.Split('x');
+				wh = cboFrameSize.Text.Split('x');
 				imageSize = new Size(Convert.ToUInt16(wh[0]), Convert.ToUInt16(wh[1]));
 				Bitmap bmpOld = bmpPrint;
 				bmpPrint = ModifyBitmap(bmpCapture, imageSize, chkMarkRecTime2.Checked, chkMarkChTitle2.Checked, strImageRecordTime, strImageChannelTitle, true);

@@ -808,10 +808,9 @@ namespace VALDATO
                     if (!(bSuccess = this.m_dw.GetChannelsState(out strErrMsg)))
                     {
                         //自動登入
-                        System.Windows.Forms.MethodInvoker di = new MethodInvoker(TryLogin);
                         // Invoke marshals TryLogin onto the UI thread, because it changes the
                         // cursor and may close the form.
-                        this.Invoke(di);
+                        this.Invoke(new MethodInvoker(TryLogin));
                         continue;
                     }
 
@@ -907,8 +906,7 @@ namespace VALDATO
             if (System.IO.File.Exists(strBrandFolder + "ChannelBrand.jpg"))
             {
                 // Read through File, which MONO_IOMAP maps; the image is freed in Dispose.
-                Image img = Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(strBrandFolder + "ChannelBrand.jpg")));
-                this.dm2.ChannelBrandImage = img;
+                this.dm2.ChannelBrandImage = Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(strBrandFolder + "ChannelBrand.jpg")));
             }
         }
 

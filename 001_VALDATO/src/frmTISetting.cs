@@ -621,8 +621,7 @@ namespace VALDATO {
 				dsTextSet1 = m_dw.PhraseList;
 			}
 
-			MethodInvoker dele2 = new MethodInvoker(this.UpdatePhraseList);
-			this.BeginInvoke(dele2);
+			this.BeginInvoke(new MethodInvoker(this.UpdatePhraseList));
 		}
 		private void UpdatePhraseList()
 		{
@@ -729,8 +728,7 @@ namespace VALDATO {
 				dsTextSet2 = m_dw.ExceptionList;
 			}
 
-			MethodInvoker dele2 = new MethodInvoker(this.UpdateExceptionList);
-			this.BeginInvoke(dele2);
+			this.BeginInvoke(new MethodInvoker(this.UpdateExceptionList));
 		}
 		private void UpdateExceptionList()
 		{
@@ -1010,9 +1008,7 @@ namespace VALDATO {
 			//##################
 			if(e.Column.ColumnName.Equals("PhraseText"))
 			{
-				object value = e.ProposedValue;
-
-				if (!TELLALIXRegularExpression.CheckTextInsertionRegex((string)value))
+				if (!TELLALIXRegularExpression.CheckTextInsertionRegex((string)e.ProposedValue))
 				{
 					e.Row.SetColumnError(e.Column,"Illegal chars.");
 					return;
