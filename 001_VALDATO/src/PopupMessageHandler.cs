@@ -242,7 +242,7 @@ namespace VALDATO
             else popup.Text = title;
 			
 			// Seconds become loop ticks, e.g. ttl 5 with a 10 ms tick gives 5000 / 10 = 500 ticks.
-			int frames = (int)((ttl*1000)/ timerInterval );
+			int frames = (ttl*1000)/ timerInterval;
 			boxContainer bc =  new boxContainer(popup,frames);
 			lastBoxContainer = bc;
 			lock(this)
